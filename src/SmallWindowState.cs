@@ -1,0 +1,5 @@
+public enum SmallWindowState
+{
+	Alert,
+	Reminder
+}
