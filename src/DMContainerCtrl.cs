@@ -65,7 +65,7 @@ public class DMContainerCtrl : MonoBehaviour
         // Closes on a geometrically variable structure, on zero unknowns, or on temperature load
         // mixed with other loads. isNullMember makes OnDestroy show the alert and skip freeing
         // lines that were never created.
-        if (mode != PostMethod.GeometricMode.IsGeometricInvariantStruc || numWy == 0 || isMixLoad())
+        if (mode != PostMethod.GeometricMode.Stable || numWy == 0 || isMixLoad())
         {
             // 该结构不可解
             isNullMember = true;

@@ -52,7 +52,7 @@ public class DispContainerCtrl : MonoBehaviour
 		var PostMethodResult = gameManager.infos.postMethod.geometricVariabilityAnalysis(out portion, out bt, out portions);
 		// Displacement is computed only for a structure classified as Geometric. For any other
 		// result, the container closes at once and OnDestroy reports the failure.
-		if (PostMethodResult != PostMethod.GeometricMode.Geometric) {
+		if (PostMethodResult != PostMethod.GeometricMode.Stable) {
 			isNullMember = true;
 			GetComponent<ContainerCtrl>().closeThisContainer();
 			// None of the fields below get set on this path. Update and OnDestroy rely on line
@@ -93,7 +93,7 @@ public class DispContainerCtrl : MonoBehaviour
 		//默认设定显示选定杆件的线，这样设定的目的是为了方面外部的代码强制转换tab页面时，程序不会出错
 		line = new VectorLine("DispLine", new System.Collections.Generic.List<Vector2>(), gameManager.texture_genericLine, InterfaceClass.SettingParas.lineWidth);
         line.color = Color.blue;
-		showLabel = gameManager.addLabel(InterfaceClass.ResponseMode.point2numberLabel);
+		showLabel = gameManager.addLabel(3);
 		showLabel.GetComponent<Text>().text = "1";
 		//绑定action
 		tab1Inputs[0].onValueChanged.AddListener(tab1Inputs1Changed);

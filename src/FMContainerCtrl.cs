@@ -869,7 +869,7 @@ public class FMContainerCtrl : MonoBehaviour
                 tab1Lists[1].options.Add(new Dropdown.OptionData("Y方向力"));
                 tab1Lists[1].options.Add(new Dropdown.OptionData("弯矩"));
             }
-            else if (currentVertex.vertexType == VertexType.Hinged)
+            else if (currentVertex.vertexType == VertexType.Hinge)
             {
                 tab1Lists[1].options.Add(new Dropdown.OptionData("X方向力"));
                 tab1Lists[1].options.Add(new Dropdown.OptionData("Y方向力"));
@@ -2107,7 +2107,7 @@ public class FMContainerCtrl : MonoBehaviour
             {
                 orgVertexLink = Transition.VertexLinkRecord.Rigid;
             }
-            else if (currentVertex.vertexType == VertexType.Hinged)
+            else if (currentVertex.vertexType == VertexType.Hinge)
             {
                 orgVertexLink = Transition.VertexLinkRecord.MFree;
             }

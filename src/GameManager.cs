@@ -2993,7 +2993,7 @@ public class GameManager : MonoBehaviour {
     {
         foreach (DrawVertex tempVertex in m_drawVertices.vertices)
         {
-            if (tempVertex.vertexType == VertexType.Normal)
+            if (tempVertex.vertexType == VertexType.Rigid)
             {
                 foreach (DrawMember member in tempVertex.members)
                 {

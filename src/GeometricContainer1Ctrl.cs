@@ -63,7 +63,7 @@ public class GeometricContainer1Ctrl : MonoBehaviour {
 
 		//3. 初步显示几何组成分析的结构及步骤提示
 		lbs[0].text = TransitionInfo.getGeometricResultStr(mode);
-		if (mode == PostMethod.GeometricMode.GeometricVariable) {
+		if (mode == PostMethod.GeometricMode.Stable) {
 			lbs[1].text = "多余约束数";
 			lbs[2].text = string.Empty + outputNum;
 		}

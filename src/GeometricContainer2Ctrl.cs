@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using Transition;
 using GraphMethods;
+using AlgorithmUsingPostMethod;
 using InterfaceClass;
 using Vectrosity;
 
@@ -350,7 +351,7 @@ public class GeometricContainer2Ctrl : MonoBehaviour {
 
 		var cache = new List<Vector2>();
 		foreach (var vertex in gameManager.drawVertices.vertices) {
-			if (vertex.supportType != Database.SupportType.FreeSupport) {
+			if (vertex.supportType != Database.SupportType.NoSupport) {
 				float rot = 0;
 				Vector2 center = vertex.screenPos;
 				Vector2 p1 = Vector2.zero;

@@ -60,7 +60,7 @@ public class MotionEqContainerCtrl : MonoBehaviour {
         // Only a structure the analysis marks as OTHER is handled; any other mode closes the
         // window at once, and isNullMember makes OnDestroy show the alert instead of destroying a
         // line that was never made.
-        if (gameManager.infos.postMethod.geometricVariabilityAnalysis(out vCount, out RT, out restrains) != PostMethod.GeometricMode.OTHER) {
+        if (gameManager.infos.postMethod.geometricVariabilityAnalysis(out vCount, out RT, out restrains) != PostMethod.GeometricMode.Stable) {
             isNullMember = true;
             GetComponent<ContainerCtrl>().closeThisContainer();
             return;
@@ -383,7 +383,7 @@ public class MotionEqContainerCtrl : MonoBehaviour {
             }
             // The mass used is the last value that parsed successfully; a bad entry leaves the
             // earlier m in place.
-            FreeDegree freeDegree = new FreeDegree(freeType, elemNo, direction, m, segScale);
+            FreeDegree freeDegree = new FreeDegree(freeType, elemNo, direction, m, new double[] { segScale });
             //自由度添加成功
             if (addShowInfo(freeDegree)) {
                 freeDegrees.Add(freeDegree);

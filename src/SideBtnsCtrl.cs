@@ -94,13 +94,13 @@ public class SideBtnsCtrl : MonoBehaviour
                     SingleVertexContainerCtrl singleVertexContainerCtrl = oo.GetComponent<SingleVertexContainerCtrl>();
                     switch (singleVertexContainerCtrl.responseTab) {
                         case ResponseTab.Tab1:
-                            singleVertexContainerCtrl.loadTab1(isRefresh: true);
+                            singleVertexContainerCtrl.loadTab1(true);
                             break;
                         case ResponseTab.Tab2:
-                            singleVertexContainerCtrl.loadTab2(isRefresh: true);
+                            singleVertexContainerCtrl.loadTab2(true);
                             break;
                         case ResponseTab.Tab3:
-                            singleVertexContainerCtrl.loadTab3(isRefresh: true);
+                            singleVertexContainerCtrl.loadTab3(true);
                             break;
                     }
                 }
@@ -109,16 +109,16 @@ public class SideBtnsCtrl : MonoBehaviour
                     SingleMemberContainerCtrl singleMemberContainerCtrl = oo.GetComponent<SingleMemberContainerCtrl>();
                     switch (singleMemberContainerCtrl.responseTab) {
                         case ResponseTab.Tab1:
-                            singleMemberContainerCtrl.loadTab1(isRefresh: true);
+                            singleMemberContainerCtrl.loadTab1(true);
                             break;
                         case ResponseTab.Tab2:
-                            singleMemberContainerCtrl.loadTab2(isRefresh: true);
+                            singleMemberContainerCtrl.loadTab2(true);
                             break;
                         case ResponseTab.Tab3:
-                            singleMemberContainerCtrl.loadTab3(isRefresh: true);
+                            singleMemberContainerCtrl.loadTab3(true);
                             break;
                     }
-                    singleMemberContainerCtrl.loadTab1(isRefresh: true);
+                    singleMemberContainerCtrl.loadTab1(true);
                 }
             }
             // The tints are refreshed whether or not undo succeeded, because the history flags may
@@ -183,13 +183,13 @@ public class SideBtnsCtrl : MonoBehaviour
                     SingleVertexContainerCtrl singleVertexContainerCtrl = oo.GetComponent<SingleVertexContainerCtrl>();
                     switch (singleVertexContainerCtrl.responseTab) {
                         case ResponseTab.Tab1:
-                            singleVertexContainerCtrl.loadTab1(isRefresh: true);
+                            singleVertexContainerCtrl.loadTab1(true);
                             break;
                         case ResponseTab.Tab2:
-                            singleVertexContainerCtrl.loadTab2(isRefresh: true);
+                            singleVertexContainerCtrl.loadTab2(true);
                             break;
                         case ResponseTab.Tab3:
-                            singleVertexContainerCtrl.loadTab3(isRefresh: true);
+                            singleVertexContainerCtrl.loadTab3(true);
                             break;
                     }
                 }
@@ -198,13 +198,13 @@ public class SideBtnsCtrl : MonoBehaviour
                     SingleMemberContainerCtrl singleMemberContainerCtrl = oo.GetComponent<SingleMemberContainerCtrl>();
                     switch (singleMemberContainerCtrl.responseTab) {
                         case ResponseTab.Tab1:
-                            singleMemberContainerCtrl.loadTab1(isRefresh: true);
+                            singleMemberContainerCtrl.loadTab1(true);
                             break;
                         case ResponseTab.Tab2:
-                            singleMemberContainerCtrl.loadTab2(isRefresh: true);
+                            singleMemberContainerCtrl.loadTab2(true);
                             break;
                         case ResponseTab.Tab3:
-                            singleMemberContainerCtrl.loadTab3(isRefresh: true);
+                            singleMemberContainerCtrl.loadTab3(true);
                             break;
                     }
                 }

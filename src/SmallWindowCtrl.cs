@@ -43,7 +43,7 @@ public class SmallWindowCtrl : MonoBehaviour {
 
   void btn2Clicked()
   {
-    if (state == SmallWindowState.info)
+    if (state == SmallWindowState.Alert)
     {
       /* 什么都不做 */
       return;
@@ -59,7 +59,7 @@ public class SmallWindowCtrl : MonoBehaviour {
     label.text = text;
     this.state = state;
     // In info state btn2 is greyed out and its click does nothing.
-    if (state == SmallWindowState.info)
+    if (state == SmallWindowState.Alert)
     {
       //btn2文本变为灰色
       btn2.transform.GetComponent<Text>().color = new Color(0.71f, 0.7f, 0.68f, 1f);

@@ -6,7 +6,7 @@ namespace Database
 	}
 	public enum MemberLbType
 	{
-		UpperLeft, DownRight, ParallelUpperLeft, ParallelDownRight
+		UpperLeft, DownRight, ParallelUpperLeft, ParallelDownRight, RoundMidLeft
 	}
 	public enum MemberLink
 	{

@@ -672,9 +672,9 @@ namespace Database
             {
                 membersLine.points2[startIndex] = currentMember.startVertex.screenPos;
             }
-            else if (currentMember.startLink == MemberLink.Hinge)
+            else if (currentMember.startLink == MemberLink.Hinged)
             {
-                if (currentMember.startVertex.vertexType == VertexType.Normal
+                if (currentMember.startVertex.vertexType == VertexType.Hinge
                     || currentMember.startVertex.vertexType == VertexType.HingeFreeEnd)
                 {
                     // At a Normal or HingeFreeEnd vertex the hinge circle is not drawn here, so
@@ -709,9 +709,9 @@ namespace Database
             {
                 membersLine.points2[startIndex + 1] = currentMember.endVertex.screenPos;
             }
-            else if (currentMember.endLink == MemberLink.Hinge)
+            else if (currentMember.endLink == MemberLink.Hinged)
             {
-                if (currentMember.endVertex.vertexType == VertexType.Normal
+                if (currentMember.endVertex.vertexType == VertexType.Hinge
                     || currentMember.endVertex.vertexType == VertexType.HingeFreeEnd)
                 {
                     membersLine.points2[startIndex + 1] = currentMember.endVertex.screenPos -

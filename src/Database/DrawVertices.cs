@@ -351,11 +351,11 @@ namespace Database
                     || newLoad.vertex.supportType == SupportType.HingedSupport
                     || newLoad.vertex.supportType == SupportType.MovableHingedXSupport
                     || newLoad.vertex.supportType == SupportType.MovableHingedYSupport
-                    || newLoad.vertex.supportType == SupportType.No)
+                    || newLoad.vertex.supportType == SupportType.NoSupport)
                         return false;
                     break;
                 case VertexLoadType.SupportDisp:
-                    if (newLoad.vertex.supportType == SupportType.No) return false;
+                    if (newLoad.vertex.supportType == SupportType.NoSupport) return false;
                     // A support that moves freely in x or slides in x cannot have a y settlement;
                     // paras[0] is x and paras[1] is y.
                     if ((newLoad.vertex.supportType == SupportType.MovableHingedXSupport || newLoad.vertex.supportType == SupportType.SlidingXSupport))

@@ -157,7 +157,7 @@ namespace InterfaceClass
         /// <param name="vertex">杆件的重要对象</param>
         /// <param name="type">备忘录备忘对象类型</param>
         /// <param name="linkRecord">连接记录</param>
-        public void addMemento(DrawVertex vertex, MementoType type, int[,] linkRecord)
+        public void addMemento(DrawVertex vertex, MementoType type, int[,] linkRecord = null)
         {
             DrawVertex srcVertex = new DrawVertex(vertex);
             DrawVertex newVertex = srcVertex;

@@ -485,7 +485,7 @@ namespace Transition
         public static int getModeOfLink(DrawMember member)
         {
             int startIndicate = 0;
-            if (member.startVertex.vertexType == VertexType.Fixed) startIndicate = 1;
+            if (member.startVertex.vertexType == VertexType.Hinge) startIndicate = 1;
             else if (member.startVertex.vertexType == VertexType.FreeEnd) startIndicate = 222;
             else
             {
@@ -500,7 +500,7 @@ namespace Transition
                 else startIndicate = 222;
             }
             int endIndicate = 0;
-            if (member.endVertex.vertexType == VertexType.Fixed) endIndicate = 1;
+            if (member.endVertex.vertexType == VertexType.Hinge) endIndicate = 1;
             else if (member.endVertex.vertexType == VertexType.FreeEnd) endIndicate = 222;
             else
             {
@@ -1644,7 +1644,7 @@ namespace Transition
                     samNo++;
                     continue;
                 }
-                if (tempVert.vertexType != VertexType.Fixed
+                if (tempVert.vertexType != VertexType.Hinge
                     && tempVert.vertexType != VertexType.HingeFreeEnd
                     && tempVert.vertexType != VertexType.FreeEnd
                     && tempVert.supportType != SupportType.ClampedSupport
