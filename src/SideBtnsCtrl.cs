@@ -89,7 +89,7 @@ public class SideBtnsCtrl : MonoBehaviour
                 // An open single node or single member panel is found by its scene path and
                 // reloaded on the tab it already shows, so after a successful undo or redo it
                 // matches the restored state.
-                GameObject oo = GameObject.Find("Canvas/MainContainer/SingleVertexContainer(Clone)");
+                GameObject oo = GameObject.Find("Canvas/ContainersParent/SingleVertexContainer(Clone)");
                 if (oo != null) {
                     SingleVertexContainerCtrl singleVertexContainerCtrl = oo.GetComponent<SingleVertexContainerCtrl>();
                     switch (singleVertexContainerCtrl.responseTab) {
@@ -104,7 +104,7 @@ public class SideBtnsCtrl : MonoBehaviour
                             break;
                     }
                 }
-                oo = GameObject.Find("Canvas/MainContainer/SingleMemberContainer(Clone)");
+                oo = GameObject.Find("Canvas/ContainersParent/SingleMemberContainer(Clone)");
                 if (oo != null) {
                     SingleMemberContainerCtrl singleMemberContainerCtrl = oo.GetComponent<SingleMemberContainerCtrl>();
                     switch (singleMemberContainerCtrl.responseTab) {
@@ -178,7 +178,7 @@ public class SideBtnsCtrl : MonoBehaviour
                 return;
             }
             if (gameManager.mementoTaker.redo()) {             //重做成功
-                GameObject oo = GameObject.Find("Canvas/MainContainer/SingleVertexContainer(Clone)");
+                GameObject oo = GameObject.Find("Canvas/ContainersParent/SingleVertexContainer(Clone)");
                 if (oo != null) {
                     SingleVertexContainerCtrl singleVertexContainerCtrl = oo.GetComponent<SingleVertexContainerCtrl>();
                     switch (singleVertexContainerCtrl.responseTab) {
@@ -193,7 +193,7 @@ public class SideBtnsCtrl : MonoBehaviour
                             break;
                     }
                 }
-                oo = GameObject.Find("Canvas/MainContainer/SingleMemberContainer(Clone)");
+                oo = GameObject.Find("Canvas/ContainersParent/SingleMemberContainer(Clone)");
                 if (oo != null) {
                     SingleMemberContainerCtrl singleMemberContainerCtrl = oo.GetComponent<SingleMemberContainerCtrl>();
                     switch (singleMemberContainerCtrl.responseTab) {

@@ -254,13 +254,13 @@ namespace InterfaceClass
                 switch (preM.type)
                 {
                     case MementoType.AddMember:
-                        GameObject windowContainer = GameObject.Find("UI Root/WindowParent/SingleVertexContainer(Clone)");
+                        GameObject windowContainer = GameObject.Find("Canvas/ContainersParent/SingleVertexContainer(Clone)");
                         if (windowContainer != null)
                         {
                             MonoBehaviour.Destroy(windowContainer);
                             gameManager.clearAndFresh();
                         }
-                        windowContainer = GameObject.Find("UI Root/WindowParent/SingleMemberContainer(Clone)");
+                        windowContainer = GameObject.Find("Canvas/ContainersParent/SingleMemberContainer(Clone)");
                         if (windowContainer != null)
                         {
                             MonoBehaviour.Destroy(windowContainer);
@@ -449,13 +449,13 @@ namespace InterfaceClass
                 switch (preM.type)
                 {
                     case MementoType.AddMember:
-                        GameObject windowContainer = GameObject.Find("UI Root/WindowParent/SingleVertexWindow(Clone)");
+                        GameObject windowContainer = GameObject.Find("Canvas/ContainersParent/SingleVertexContainer(Clone)");
                         if (windowContainer != null)
                         {
                             MonoBehaviour.Destroy(windowContainer);
                             gameManager.clearAndFresh();
                         }
-                        windowContainer = GameObject.Find("UI Root/WindowParent/SingleMemberWindow(Clone)");
+                        windowContainer = GameObject.Find("Canvas/ContainersParent/SingleMemberContainer(Clone)");
                         if (windowContainer != null)
                         {
                             MonoBehaviour.Destroy(windowContainer);

@@ -72,7 +72,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         private static Dictionary<string, string> values;
-        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+        // Beside the data folder, not in it: the app lists that folder's files as its saved models.
+        private static string FilePath { get { return Application.persistentDataPath.TrimEnd('/', '\\') + ".playerprefs"; } }
 
         private static Dictionary<string, string> Values
         {

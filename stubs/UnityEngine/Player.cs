@@ -96,12 +96,19 @@ namespace UnityEngine
         }
 
         /// <summary>One frame: Start for new scripts, Update, timers, coroutines, LateUpdate, OnGUI, then Destroy.</summary>
-        public static void Frame()
+        /// <summary>eventSystem runs where the EventSystem's own Update would: after Start, before
+        /// the other scripts' Update; what it activates waits for the next frame.</summary>
+        public static void Frame(System.Action eventSystem = null)
         {
             frameCount++;
             Time.Advance();
             List<MonoBehaviour> live = LiveScripts();
             foreach (MonoBehaviour mb in live) if (!mb.started && Live(mb)) { mb.started = true; Send(mb, "Start"); }
+            if (eventSystem != null)
+            {
+                try { eventSystem(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             foreach (MonoBehaviour mb in live) if (mb.started && Live(mb)) Send(mb, "Update");
             RunTimers();
             RunCoroutines();
@@ -134,7 +141,7 @@ namespace UnityEngine
             {
                 if (t.repeat > 0) t.due += t.repeat; else timers.Remove(t);
                 if (t.target.destroyed) { timers.Remove(t); continue; }
-                if (t.target.gameObject.activeInHierarchy) Send(t.target, t.method);
+                Send(t.target, t.method); // as in Unity, an Invoke still runs once its object is inactive
             }
             foreach (Action a in actions.Where(a => a.Item1 <= Time.time).ToList()) { actions.Remove(a); a.Item2(); }
         }

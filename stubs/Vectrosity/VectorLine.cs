@@ -36,6 +36,8 @@ namespace Vectrosity
         {
             this.name = name;
             points2 = points;
+            // An empty list made with a capacity gives the line that many points, all at zero.
+            while (points2.Count < points2.Capacity) points2.Add(Vector2.zero);
             this.texture = texture;
             this.width = width;
             this.lineType = lineType;
@@ -46,10 +48,11 @@ namespace Vectrosity
 
         public int segmentCount { get { return lineType == LineType.Discrete ? points2.Count / 2 : Math.Max(0, points2.Count - 1); } }
 
+        private Color lineColor = Color.white;
+
         private void SyncSegments()
         {
-            Color c = colors.Count > 0 ? colors[colors.Count - 1] : Color.white;
-            while (colors.Count < segmentCount) colors.Add(c);
+            while (colors.Count < segmentCount) colors.Add(lineColor);
             while (widths.Count < segmentCount) widths.Add(width);
             if (colors.Count > segmentCount) colors.RemoveRange(segmentCount, colors.Count - segmentCount);
             if (widths.Count > segmentCount) widths.RemoveRange(segmentCount, widths.Count - segmentCount);
@@ -57,8 +60,8 @@ namespace Vectrosity
 
         public Color color
         {
-            get { return colors.Count > 0 ? colors[0] : Color.white; }
-            set { SyncSegments(); for (int i = 0; i < colors.Count; i++) colors[i] = value; if (colors.Count == 0) colors.Add(value); }
+            get { return lineColor; }
+            set { lineColor = value; SyncSegments(); for (int i = 0; i < colors.Count; i++) colors[i] = value; }
         }
         public Color GetColor(int segment) { SyncSegments(); return colors[segment]; }
         public float GetWidth(int segment) { SyncSegments(); return widths[segment]; }
