@@ -437,14 +437,9 @@ public class MotionEqContainerCtrl : MonoBehaviour {
                 if (flxMethod.numFreeDegree > 1) {
                     double[] omegas = flxMethod.selfVibFreqs;
                     for (int i = 0; i < flxMethod.numFreeDegree; i++) {
-                        // Each eigenvalue of the flexibility form is 1/omega squared; for example,
-                        // omega = 10 gives lamda = 0.01.
-                        double lamda = 1.0 / (omegas[i]*omegas[i]);
-                        // M is copied before inverting, so flxMethod.M itself is not changed by
-                        // InvertSsgj.
-                        Matrix temp = new Matrix(flxMethod.M);
-                        temp.InvertSsgj();
-                        Matrix modeRes = flxMethod.Flexibility.getModeResolution(temp, lamda);
+                        // The mode shape X solves (K - omega^2 M) X = 0.
+                        double lamda = omegas[i] * omegas[i];
+                        Matrix modeRes = flxMethod.getK().getModeResolution(flxMethod.M, lamda);
                         tab2Lbs[1].text += "自由度" + (i+1) + ": ";
                         for (int j = 0; j < modeRes.GetNumRows(); j++) {
                             tab2Lbs[1].text += MathTools.round(modeRes[j, 0]) + "  ";

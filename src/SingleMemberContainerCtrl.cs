@@ -233,9 +233,7 @@ public class SingleMemberContainerCtrl : MonoBehaviour {
                     int parasCount = MemberLoad.getParasCount(currentType);
                     currentLoad = new MemberLoad(currentType, currentMember, gameObject, new float[parasCount]);
                     if (gameManager.drawMembers.addLoad(currentLoad)) {
-                        // This temperature branch passes currentMember to the undo record, while
-                        // the non-temperature branch below passes currentLoad.
-                        gameManager.mementoTaker.addMemento(currentMember, MementoType.AddMemberLoad);
+                        gameManager.mementoTaker.addMemento(currentLoad, MementoType.AddMemberLoad);
                         gameManager.freshAllLines(); //会立马刷新荷载
                     } else {
                         smallWindowCtrl.setLabel(SmallWindowState.Alert, "添加失败\n最多添加30个杆间荷载");

@@ -52,13 +52,13 @@ namespace AlgorithmUsingPostMethod
         /// <returns></returns>
         public double[] FlexibilitySolve()
         {
-            // M is inverted in place, so this method must run only once per instance; a second
-            // call would invert M back.
-            M.InvertGaussJordan();
+            // A copy of M is inverted, so M itself stays the mass matrix.
+            Matrix invM = new Matrix(M);
+            invM.InvertGaussJordan();
             selfVibFreqs = new double[numFreeDegree];
             // With inverted M, the eigenvalues come out as 1/ω², since the flexibility form solves
             // δ·M·X = (1/ω²)·X.
-            Flexibility.computeGeneralEigenValue(M, selfVibFreqs, 0.001);
+            Flexibility.computeGeneralEigenValue(invM, selfVibFreqs, 0.001);
             for(int i = 0;i<numFreeDegree;i++)
             {
                 // A negative eigenvalue from round-off is clamped to 0, and the next line then

@@ -454,7 +454,7 @@ namespace AlgorithmUsingPostMethod
                             }
                             else if (fType == 8)
                             {
-                                result += e.lodVal * sinA;
+                                result -= e.lodVal * sinA;
                                 tempEleNo = e.elemNo;
                             }
                         }
@@ -489,7 +489,7 @@ namespace AlgorithmUsingPostMethod
                             }
                             else if (fType == 9)
                             {
-                                result += e.lodVal * sinA;
+                                result -= e.lodVal * sinA;
                                 tempEleNo = e.elemNo;
                             }
                         }
@@ -1820,7 +1820,7 @@ namespace AlgorithmUsingPostMethod
                         {
                             // Segments are taken two rows at a time as (start, end) pairs holding
                             // a constant value.
-                            positionTemp = Ma1[k + 1, 0] - positionTemp;
+                            positionTemp = Ma1[k + 1, 0] - Ma1[k, 0];
                             if (Ma2[1, 0] > Ma1[k, 0])
                             {
                                 result += Ma1[k, 1] * positionTemp * Ma2[1, 1];
@@ -1836,7 +1836,7 @@ namespace AlgorithmUsingPostMethod
                         double positionTemp = 0;
                         for (int k1 = 0; k1 < Ma1.GetLength(0); k1 += 2)
                         {
-                            positionTemp = Ma1[k1 + 1, 0] - positionTemp;
+                            positionTemp = Ma1[k1 + 1, 0] - Ma1[k1, 0];
                             result += Ma1[k1, 1] * positionTemp * Ma2[1, 1];
                         }
                     }

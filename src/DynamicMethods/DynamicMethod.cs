@@ -439,9 +439,9 @@ namespace DynamicMethods
 
 		public Matrix getVibrationType(int no)
 		{
-			// no is 1-based. The value passed on is 1/ω².
+			// no is 1-based. The value passed on is ω².
 			double a = selfVibf[no - 1];
-			a = 1 / (a * a);
+			a = a * a;
 			Matrix b = A.getModeResolution(B, a);
 			return b;
 		}

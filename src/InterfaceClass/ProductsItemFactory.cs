@@ -144,7 +144,7 @@ namespace InterfaceClass
 			string[] res = new string[len];
 
 			for (int i = 0; i < len; i++) {
-				intArr [i] = long.Parse( files [i].Split ('.')[3] );
+				intArr [i] = long.Parse( Path.GetFileName (files [i]).Split ('.')[1] );
 			}
 			
 			long[] ordered = intArr.OrderByDescending(x => x).ToArray();

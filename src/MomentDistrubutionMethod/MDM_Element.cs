@@ -151,7 +151,7 @@ namespace MomentDistrubutionMethod
                     case 3: temp = len - a;
                         Fes.PlusElement(0, 0, -6 * P * a * temp / (len * len * len));
                         Fes.PlusElement(1, 0, -P * temp / len * (2 - 3 * temp / len));
-                        Fes.PlusElement(2, 0, P * a * temp / (len * len * len));
+                        Fes.PlusElement(2, 0, 6 * P * a * temp / (len * len * len));
                         Fes.PlusElement(3, 0, -P * a / len * (2 - 3 * a / len));
                         break;
                     case 8: Fes.PlusElement(0, 0, -12 * EI * P / (len * len * len));
@@ -159,11 +159,10 @@ namespace MomentDistrubutionMethod
                         Fes.PlusElement(2, 0, 12 * EI * P / (len * len * len));
                         Fes.PlusElement(3, 0, -6 * EI * P / (len * len));
                         break;//l方向集中力偶
-                    // This case writes to row 4, which is outside the four rows Fes has.
-                    case 9: Fes.PlusElement(1, 0, 12 * EI * P / (len * len * len));
-                        Fes.PlusElement(2, 0, 6 * EI * P / (len * len));
-                        Fes.PlusElement(3, 0, -12 * EI * P / (len * len * len));
-                        Fes.PlusElement(4, 0, 6 * EI * P / (len * len));
+                    case 9: Fes.PlusElement(0, 0, 12 * EI * P / (len * len * len));
+                        Fes.PlusElement(1, 0, 6 * EI * P / (len * len));
+                        Fes.PlusElement(2, 0, -12 * EI * P / (len * len * len));
+                        Fes.PlusElement(3, 0, 6 * EI * P / (len * len));
                         break;//t方向集中力偶
                     case 10: Fes.PlusElement(0, 0, -6 * P * EI / (len * len));
                         Fes.PlusElement(1, 0, -4 * P * EI / len);
