@@ -43,8 +43,8 @@ namespace Host
             {
                 Player.Frame(i == 0 ? eventSystem : null);
                 Input.SetKeysDown();
+                if (Player.quitRequested) Player.Broadcast("OnApplicationQuit");
             }
-            if (Player.quitRequested) Player.Broadcast("OnApplicationQuit");
         }
 
         private void Frame(Touch[] touches, Action eventSystem = null)
@@ -204,12 +204,20 @@ namespace Host
             return null;
         }
 
+        private static readonly string[] AlwaysShown = { "LabelParent", "ContainersParent", "PopContainer", "SideBtns", "TopBtns" };
+
         /// <summary>What the screen shows: the mode, the open windows, every active Text, the lines drawn.</summary>
         public string Show()
         {
             StringBuilder sb = new StringBuilder();
             GameManager gm = GameManager.gameManager;
             sb.AppendLine("mode: " + gm.responseMode);
+            if (gm.processedVertices.Count + gm.processedMembers.Count > 0)
+                sb.AppendLine("selected: " + string.Join(" ", gm.processedVertices.Select(v => v.ToString()).Concat(gm.processedMembers.Select(m => m.ToString()))));
+            foreach (string path in new[] { "Canvas", "Canvas/PopContainer", "Canvas/ContainersParent" })
+                foreach (Transform t in Find(path).transform)
+                    if (t.gameObject.activeSelf && !AlwaysShown.Contains(t.name) && !(path == "Canvas/PopContainer" && t.name.EndsWith("Btn")))
+                        sb.AppendLine("open: " + path + "/" + t.name);
             foreach (GameObject root in Player.AllObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && g.name != "VectorLine"))
                 Texts(root.transform, root.name, sb);
             foreach (VectorLine line in VectorLine.all.Where(l => l.points2.Count > 0 && l.active))

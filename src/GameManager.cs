@@ -1483,7 +1483,8 @@ public class GameManager : MonoBehaviour {
         switch (focusState)
         {
             case FocusMeetState.NoInput:
-                DrawTools.resetLines(guideLine, 0, 99);
+                // The box-select line has only 5 points.
+                DrawTools.resetLines(guideLine, 0, guideLine.points2.Count - 1);
                 break;
             case FocusMeetState.GridPoint:
                 int index = DrawTools.drawGridCross(guideLine, 0, nearstFocusX, nearstFocusY);

@@ -21,8 +21,9 @@ namespace Tests
         /// <summary>A new run of the program on the same data folder.</summary>
         public void Restart() { App = App.Start(Data); }
 
-        /// <summary>Screen point of grid point (x, y) at start: 108 px a cell, (0,0) mid-screen.</summary>
-        public static string P(float x, float y) { return (960 + 108 * x) + " " + (540 + 108 * y); }
+        /// <summary>Screen point of grid point (x, y) at start: 108 px a cell, (0,0) mid-screen. A finger
+        /// lands a little off the point, up and right, as a real one does.</summary>
+        public static string P(float x, float y) { return (962 + 108 * x) + " " + (542 + 108 * y); }
 
         public string Run(params string[] lines)
         {
@@ -33,7 +34,13 @@ namespace Tests
 
         public string Show() { return App.Show(); }
 
-        public void Draw(float x1, float y1, float x2, float y2) { Run("drag " + P(x1, y1) + " " + P(x2, y2)); }
+        /// <summary>Draws a member: the finger ends a little past the end point, as the code's
+        /// snapping looks for a vertex on the side of the grid point that the finger is on.</summary>
+        public void Draw(float x1, float y1, float x2, float y2)
+        {
+            float dx = Math.Sign(x2 - x1) * 0.03f, dy = Math.Sign(y2 - y1) * 0.03f;
+            Run("drag " + P(x1 - dx, y1 - dy) + " " + P(x2 + dx, y2 + dy));
+        }
 
         /// <summary>Opens a tool group and picks a tool, as the tool bar's buttons do.</summary>
         public void Tool(string group, string button)
