@@ -18,8 +18,22 @@ namespace Host
         private const int DragSteps = 5;
         private static readonly Vector2 UiPoint = new Vector2(1, 1);
 
+        private static Dictionary<System.Reflection.FieldInfo, object> firstStatics;
+
+        /// <summary>A start is a new process to the scripts: their static fields get back the
+        /// values they had before the first start.</summary>
+        private static void FreshStatics()
+        {
+            var fields = typeof(GameManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly);
+            if (firstStatics == null) firstStatics = fields.ToDictionary(f => f, f => f.GetValue(null));
+            else foreach (var pair in firstStatics) pair.Key.SetValue(null, pair.Value);
+        }
+
         public static App Start(string dataFolder, int width = 1920, int height = 1080)
         {
+            FreshStatics();
             Player.Reset();
             VectorLine.all.Clear();
             Debug.errors.Clear();

@@ -27,8 +27,12 @@ namespace Host
             string line;
             while (!app.Quit && (line = input.ReadLine()) != null)
             {
-                string shown = app.Run(line);
-                if (shown != null) Console.Write(shown);
+                try
+                {
+                    string shown = app.Run(line);
+                    if (shown != null) Console.Write(shown);
+                }
+                catch (ArgumentException e) { Console.WriteLine("error: " + e.Message); }
             }
             return UnityEngine.Debug.errors.Count == 0 ? 0 : 1;
         }

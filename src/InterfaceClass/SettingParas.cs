@@ -753,11 +753,11 @@ namespace InterfaceClass
             }
             if (PlayerPrefs.HasKey("calculatePrecision"))
             {
-                m_calculatePrecision = PlayerPrefs.GetInt("calculatePrecision");
+                changeCalculatePrecision(PlayerPrefs.GetInt("calculatePrecision"));
             }
             if (PlayerPrefs.HasKey("drawPrecision"))
             {
-                m_drawPrecision = PlayerPrefs.GetInt("drawPrecision");
+                changeDrawPrecision(PlayerPrefs.GetInt("drawPrecision"));
             }
             if (PlayerPrefs.HasKey("touchPrecision"))
             {

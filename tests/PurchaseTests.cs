@@ -1,0 +1,102 @@
+using System.IO;
+using System.Linq;
+using Database;
+using InterfaceClass;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Open/save/delete and undo/redo stay behind the purchase check (issue 16).</summary>
+    public class PurchaseTests
+    {
+        private static GameManager Gm { get { return GameManager.gameManager; } }
+
+        /// <summary>Only a test's own call pays: the store's answer for the product.</summary>
+        private static void Pay()
+        {
+            GameObject.Find("GameManager").GetComponent<PurchaseManager>()
+                .ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("高级功能购买", ProductType.NonConsumable))));
+        }
+
+        [Fact]
+        public void UnpaidFileAndUndoAskToBuyAndEveryPayWayFails()
+        {
+            Harness h = new Harness();
+            Assert.False(SettingParas.isSeniorAccount);
+            h.Draw(0, 0, 2, 0);
+            h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Contains("撤消还原为高级功能", h.Show());
+            Assert.Equal(1, Gm.drawMembers.numMember);
+            h.Run("click Canvas/AlertWindow(Clone)/Btn1", "click Canvas/TopBtns/FileBtn");
+            Assert.Contains("打开保存为高级功能", h.Show());
+            h.Run("click Canvas/AlertWindow(Clone)/Btn2");               // 购买: the pay-way window
+            h.Run("click Canvas/AlertWindow(Clone)/Btn1", "wait 0.1");  // Alipay, the default
+            Assert.Contains("无法完成购买", h.Show());
+            h.Run("click Canvas/AlertWindow(Clone)/Btn2");               // 再次尝试
+            h.Run("click Canvas/AlertWindow(Clone)/AlertWindowToggles(Clone)/Toggle1", "click Canvas/AlertWindow(Clone)/Btn1", "wait 0.1");
+            Assert.Contains("无法完成购买\\n" , h.Show());                // Google: the store's reason follows
+            h.Run("click Canvas/AlertWindow(Clone)/Btn1", "click Canvas/TopBtns/MoreBtn", "click Canvas/MoreContainer/Btn4");
+            h.Run("click Canvas/AlertWindow(Clone)/Btn1", "wait 0.1");
+            Assert.Contains("无法完成购买", h.Show());
+            Assert.False(SettingParas.isSeniorAccount);
+            h.NoErrors();
+        }
+
+        [Fact]
+        public void PaidUndoAndRedoOfAddingAMember()
+        {
+            Harness h = new Harness();
+            Pay();
+            h.Draw(0, 0, 2, 0);
+            h.Draw(2, 0, 4, 0);
+            h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Equal(1, Gm.drawMembers.numMember);
+            Assert.Equal(2, Gm.drawVertices.numVertex);
+            h.Run("click Canvas/SideBtns/Btn2");
+            Assert.Equal(2, Gm.drawMembers.numMember);
+            Assert.Equal(3, Gm.drawVertices.numVertex);
+            h.NoErrors();
+        }
+
+        [Fact]
+        public void UndoKeepsTenSteps()
+        {
+            Harness h = new Harness();
+            Pay();
+            for (int i = 0; i < 12; i++) h.Draw(-6 + i, 0, -5 + i, 0);
+            for (int i = 0; i < 12; i++) h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Equal(2, Gm.drawMembers.numMember);
+            Assert.Contains("无可撤销步骤", h.Show());
+        }
+
+        [Fact]
+        public void SaveOpenAndDeleteAFile()
+        {
+            Harness h = new Harness();
+            Pay();
+            h.Draw(0, 0, 2, 0);
+            h.Tool("SupportBtn", "SupportBtn2");
+            h.Run("tap " + Harness.P(0, 0));
+            h.Run("click Canvas/TopBtns/FileBtn", "click Canvas/FileContainer/SaveBtn",
+                  "type Canvas/AlertWindow(Clone)/AlertWindowInput(Clone) cantilever", "click Canvas/AlertWindow(Clone)/Btn1");
+            Assert.Single(Directory.GetFiles(h.Data));
+
+            h.Restart();
+            Pay();
+            h.Run("click Canvas/TopBtns/FileBtn", "click Canvas/FileContainer/OpenBtn");
+            Assert.Contains("TitleLb = cantilever", h.Show());
+            h.Run("click Canvas/ProductsContainer/ScrollRect/Content/OpenFileItem(Clone)", "wait 0.3");
+            Assert.Equal(1, Gm.drawMembers.numMember);
+            Assert.Equal(SupportType.ClampedSupport, Gm.drawVertices.vertices.First(v => v.ToString() == "A").supportType);
+
+            h.Run("click Canvas/TopBtns/FileBtn", "click Canvas/FileContainer/OpenBtn",
+                  "click Canvas/ProductsContainer/ScrollRect/Content/OpenFileItem(Clone)/DeleteBtn");
+            Assert.Contains("确定删除该文件吗？", h.Show());
+            h.Run("click Canvas/AlertWindow(Clone)/Btn1");
+            Assert.Empty(Directory.GetFiles(h.Data));
+            h.NoErrors();
+        }
+    }
+}
