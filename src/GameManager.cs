@@ -1866,7 +1866,7 @@ public class GameManager : MonoBehaviour {
             // Dynamics, influence and geometric views only rebuild TransitionInfo when coming from
             // an editing mode. Each panel runs its own solve.
             case "DynamicsBtn":
-                int tempValue5 = (int)responseMode;
+                int tempValue5 = (int)ContainerCtrl.lastResponseMode; // responseMode is already ObserveAI here
                 //go into high calculate mode
                 if (tempValue5 < (int)ResponseMode.ObserveN)
                 {
@@ -1879,7 +1879,7 @@ public class GameManager : MonoBehaviour {
                 responseMode = ResponseMode.ObserveDynamics;
                 break;
             case "InfluenceLineBtn":
-                int tempValue6 = (int)responseMode;
+                int tempValue6 = (int)ContainerCtrl.lastResponseMode; // responseMode is already ObserveAI here
                 //go into high calculate mode
                 if (tempValue6 < (int)ResponseMode.ObserveN)
                 {
@@ -1892,7 +1892,7 @@ public class GameManager : MonoBehaviour {
                 responseMode = ResponseMode.ObserveInfluence;
                 break;
             case "GeometricBtn1":
-                int tempValue7 = (int)responseMode;
+                int tempValue7 = (int)ContainerCtrl.lastResponseMode; // responseMode is already ObserveAI here
                 //go into high calculate mode
                 if (tempValue7 < (int)ResponseMode.ObserveN)
                 {

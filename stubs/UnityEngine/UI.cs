@@ -293,6 +293,8 @@ namespace UnityEngine.UI
             }
         }
 
+        private void Start() { RefreshShownValue(); }
+
         public void RefreshShownValue()
         {
             if (captionText != null) captionText.text = m_Options.Count > 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : "";
