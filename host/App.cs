@@ -231,7 +231,7 @@ namespace Host
             foreach (string path in new[] { "Canvas", "Canvas/PopContainer", "Canvas/ContainersParent" })
                 foreach (Transform t in Find(path).transform)
                     if (t.gameObject.activeSelf && !AlwaysShown.Contains(t.name) && !(path == "Canvas/PopContainer" && t.name.EndsWith("Btn")))
-                        sb.AppendLine("open: " + path + "/" + t.name);
+                        sb.AppendLine("open: " + path + "/" + t.name + (path == "Canvas/ContainersParent" ? " at " + t.localPosition : ""));
             foreach (GameObject root in Player.AllObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && g.name != "VectorLine"))
                 Texts(root.transform, root.name, sb);
             foreach (VectorLine line in VectorLine.all.Where(l => l.points2.Count > 0 && l.active))

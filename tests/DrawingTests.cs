@@ -133,6 +133,24 @@ namespace Tests
         }
 
         [Fact]
+        public void APanelDragsByItsTitleAndItsTabsSwitchPagesAndColours()
+        {
+            Harness h = new Harness();
+            h.Draw(0, 0, 2, 0);
+            h.Tool("DrawBtn", "SingleSelectBtn");
+            h.Run("tap " + Harness.P(0, 0), "click Canvas/SideBtns/Btn1");
+            string panel = "Canvas/ContainersParent/SingleVertexContainer(Clone)";
+            h.Run("drag " + panel + "/Title 100 100 300 250");
+            Assert.Contains("open: " + panel + " at (200.0, 150.0, 0.0)", h.Show());
+            h.Run("click " + panel + "/Tabs/Tab2");
+            Assert.Contains(panel + "/Content2/SupportBtn1", h.Show());
+            Assert.DoesNotContain(panel + "/Content1/", h.Show());
+            Assert.Equal(Color.white, Harness.Get<UnityEngine.UI.Text>(panel + "/Tabs/Tab2/Text").color);
+            Assert.Equal(Color.black, Harness.Get<UnityEngine.UI.Text>(panel + "/Tabs/Tab1/Text").color);
+            h.NoErrors();
+        }
+
+        [Fact]
         public void AToolGroupOpensOnItsButtonAndHidesOnATouchElsewhere()
         {
             Harness h = new Harness();

@@ -82,6 +82,9 @@ namespace Tests
             h.Run("click Canvas/TopBtns/FileBtn", "click Canvas/FileContainer/SaveBtn",
                   "type Canvas/AlertWindow(Clone)/AlertWindowInput(Clone) cantilever", "click Canvas/AlertWindow(Clone)/Btn1");
             Assert.Single(Directory.GetFiles(h.Data));
+            Assert.Contains("AlertContainer(Clone)/Label = 保存文件成功", h.Show());
+            h.Run("wait 2");
+            Assert.DoesNotContain("保存文件成功", h.Show());   // faded out, then destroyed
 
             h.Restart();
             Pay();
