@@ -96,11 +96,11 @@ public class DynamicsContainerCtrl : MonoBehaviour {
         }
         // add data
         massBalls = new List<DynamicMassBall>();
-        // Each rod's mass is copied once when the panel opens, in member order. Later edits to
-        // members are not seen until the panel is enabled again.
+        // Each rod's mass (line density times length) is copied once when the panel opens, in
+        // member order. Later edits to members are not seen until the panel is enabled again.
         rodMs = new double[gameManager.drawMembers.numMember];
         for (int i = 0; i < rodMs.Length; i++) {
-            rodMs[i] = gameManager.drawMembers.members[i].m;
+            rodMs[i] = gameManager.drawMembers.members[i].m * gameManager.drawMembers.members[i].length;
         }
         drawEleDatas = new List<float[,]>();
         drawBallDatas = new List<float[]>();
@@ -376,13 +376,15 @@ public class DynamicsContainerCtrl : MonoBehaviour {
     void tab1Btns1Clicked() {
         if (isContainsBall) {
             float value;
-            if (float.TryParse(tab1Inputs[1].text, out value)) {
+            double valueM;
+            if (float.TryParse(tab1Inputs[1].text, out value) && double.TryParse(tab1Inputs[2].text, out valueM) && valueM > 0) {
                 if (value < 0f) {
                     value = 0f;
                 } else if (value > 1) {
                     value = 1f;
                 }
                 currentBall.scalePos = value;
+                currentBall.m = valueM;
             } else {
                 smallWindowCtrl.setLabel(SmallWindowState.Alert, "修改失败");
             }
