@@ -60,6 +60,63 @@ namespace Tests
             h.NoErrors();
         }
 
+        private const string VP = "Canvas/ContainersParent/SingleVertexContainer(Clone)/";
+        private const string MP = "Canvas/ContainersParent/SingleMemberContainer(Clone)/";
+        private static DrawVertex A { get { return Gm.drawVertices.vertices.First(v => v.ToString() == "A"); } }
+        private static DrawMember M1 { get { return Gm.drawMembers.members.First(); } }
+
+        /// <summary>Undo, check, redo, check, as side buttons 1 and 2 do in the drawing tools.</summary>
+        private static void UndoRedo(Harness h, System.Action undone, System.Action redone)
+        {
+            h.Tool("DrawBtn", "DrawLineBtn");
+            h.Run("click Canvas/SideBtns/Btn1");
+            undone();
+            h.Run("click Canvas/SideBtns/Btn2");
+            redone();
+        }
+
+        [Fact]
+        public void PaidUndoAndRedoOfVertexChanges()
+        {
+            Harness h = new Harness();
+            Pay();
+            h.Draw(0, 0, 2, 0);
+            h.Tool("SupportBtn", "SupportBtn2");
+            h.Run("tap " + Harness.P(0, 0));
+            UndoRedo(h, () => Assert.Equal(SupportType.NoSupport, A.supportType), () => Assert.Equal(SupportType.ClampedSupport, A.supportType));
+            h.Tool("DrawBtn", "SingleSelectBtn");
+            h.Run("tap " + Harness.P(0, 0), "click Canvas/SideBtns/Btn1", "wait 0.3", "type " + VP + "Content1/Input1 -1", "click " + VP + "ReturnBtn");
+            UndoRedo(h, () => Assert.Equal(0f, A.x), () => Assert.Equal(-1f, A.x));
+            h.NoErrors();
+        }
+
+        [Fact]
+        public void PaidUndoAndRedoOfMemberChangesAndLoads()
+        {
+            Harness h = new Harness();
+            Pay();
+            h.Draw(0, 0, 2, 0);
+            h.Tool("DrawBtn", "SingleSelectBtn");
+            h.Run("tap " + Harness.P(1, 0), "click Canvas/SideBtns/Btn1", "wait 0.3", "click " + MP + "Tabs/Tab2", "wait 0.3",
+                  "type " + MP + "Content2/Input2 3", "click " + MP + "ReturnBtn");
+            UndoRedo(h, () => Assert.Equal(SettingParas.defaultEI, M1.EI), () => Assert.Equal(3f, M1.EI));
+
+            h.Tool("LoadBtn", "LoadBtn1");
+            h.Run("tap " + Harness.P(0, 0), "wait 0.3", "type " + VP + "Content3/Input1 5", "click " + VP + "ReturnBtn");
+            UndoRedo(h, () => Assert.Null(Gm.drawVertices.findLoad(A, VertexLoadType.ConcForce)),
+                        () => Assert.Equal(5f, Gm.drawVertices.findLoad(A, VertexLoadType.ConcForce).paras[0]));
+
+            // A temperature load: its add record, then four edit pairs that store the defaults.
+            h.Tool("LoadBtn", "LoadBtn4");
+            h.Run("tap " + Harness.P(1, 0), "wait 0.3", "click " + MP + "ReturnBtn");
+            h.Tool("DrawBtn", "DrawLineBtn");
+            for (int i = 0; i < 5; i++) h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Null(Gm.drawMembers.findLoad(M1, MemberLoadType.Temperature, 1));
+            h.Run("click Canvas/SideBtns/Btn2");
+            Assert.NotNull(Gm.drawMembers.findLoad(M1, MemberLoadType.Temperature, 1));
+            h.NoErrors();
+        }
+
         [Fact]
         public void UndoKeepsTenSteps()
         {
