@@ -60,6 +60,10 @@ public class MoreContainerCtrl : MonoBehaviour
         {
             if (!moreContainer.activeInHierarchy)
             {
+                // The toggles show the settings read back at start.
+                moreContainer.transform.Find("Toggle1").GetComponent<Toggle>().isOn = SettingParas.isShowMemberNo;
+                moreContainer.transform.Find("Toggle2").GetComponent<Toggle>().isOn = SettingParas.isShowLoad;
+                moreContainer.transform.Find("Toggle3").GetComponent<Toggle>().isOn = SettingParas.isShowForceLabel;
                 moreContainer.SetActive(true);
             }
         });

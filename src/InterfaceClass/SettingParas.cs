@@ -600,9 +600,9 @@ namespace InterfaceClass
         }
 
         /// <summary>
-        /// Restores backing fields directly, so nothing is written back. The derived pixel sizes
-        /// and steps are not recomputed here, so the set and change methods must run afterwards.
-        /// Integer values are not range-checked.
+        /// Restores backing fields directly, so nothing is written back; the two precisions go
+        /// through their change methods, which also set the steps. The derived pixel sizes are not
+        /// recomputed here, so the set methods must run afterwards. Other integers are not range-checked.
         /// </summary>
         public static void loadPlayPrefs()
         {
