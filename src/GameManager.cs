@@ -1889,7 +1889,8 @@ public class GameManager : MonoBehaviour {
                 destroyMemberForces();
 
                 addInfluenceContainer();
-                responseMode = ResponseMode.ObserveInfluence;
+                // With no member the panel has already closed itself (ContainerCtrl.lastContainer null).
+                if (ContainerCtrl.lastContainer != null) responseMode = ResponseMode.ObserveInfluence;
                 break;
             case "GeometricBtn1":
                 int tempValue7 = (int)ContainerCtrl.lastResponseMode; // responseMode is already ObserveAI here
@@ -2184,7 +2185,7 @@ public class GameManager : MonoBehaviour {
             float perPixels = member.length / SettingParas.calculateSteps;
             int tempIndex = MathTools.getMinIndexInArray(TmpForces);
             minValue = minValue < TmpForces[tempIndex] ? minValue : TmpForces[tempIndex];
-            if (tempIndex != 0 && tempIndex != SettingParas.drawSteps && !MathTools.isEqualDrawZero(TmpForces[tempIndex]))
+            if (tempIndex != 0 && tempIndex != SettingParas.calculateSteps && !MathTools.isEqualDrawZero(TmpForces[tempIndex]))
             {
                 go = addLabel(5);
                 forceLabel = new ForceLabel(perPixels * tempIndex, (float)TmpForces[tempIndex], go);
@@ -2193,7 +2194,7 @@ public class GameManager : MonoBehaviour {
 
             int tempIndex1 = MathTools.getMaxIndexInArray(TmpForces);
             maxValue = maxValue > TmpForces[tempIndex1] ? maxValue : TmpForces[tempIndex1];
-            if (tempIndex1 != 0 && tempIndex1 != SettingParas.drawSteps && !MathTools.isEqualDrawZero(TmpForces[tempIndex1]))
+            if (tempIndex1 != 0 && tempIndex1 != SettingParas.calculateSteps && !MathTools.isEqualDrawZero(TmpForces[tempIndex1]))
             {
                 go = addLabel(5);
                 forceLabel = new ForceLabel(perPixels * tempIndex1, (float)TmpForces[tempIndex1], go);
@@ -2368,6 +2369,8 @@ public class GameManager : MonoBehaviour {
             processedMembers.Add(currentMember);
             GameObject go = Instantiate(internalForceContainer) as GameObject;
             go.transform.SetParent(containersParent, false);
+            // The result view stays in force while the panel is open, so its diagram is kept.
+            responseMode = ContainerCtrl.lastResponseMode;
 
             Umeng.Analytics.Event("InternalForce");
 

@@ -149,8 +149,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Lists only vertices that have a support. options[0] is read right after, so a model with no
-    /// supports throws here.
+    /// Lists only vertices that have a support; with none the list stays empty.
     /// </summary>
     private void setSupportOptions()
     {
@@ -164,7 +163,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
         }
 
         tab2Lists[0].value = 0;
-        tab2Lists[0].captionText.text = tab2Lists[0].options[0].text;
+        if (tab2Lists[0].options.Count > 0) tab2Lists[0].captionText.text = tab2Lists[0].options[0].text;
     }
 
     //子控件设置自己的响应值功能！bool不是sender
@@ -312,7 +311,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
                 tab2Lists[1].options.Add(new Dropdown.OptionData("弯矩⌒"));
                 break;
             case SupportType.SlidingYSupport:
-                tab2Lists[1].options.Add(new Dropdown.OptionData("X方向反力(→)"));
+                tab2Lists[1].options.Add(new Dropdown.OptionData("Y方向反力(↑)"));
                 tab2Lists[1].options.Add(new Dropdown.OptionData("弯矩⌒"));
                 break;
             case SupportType.NoSupport:
