@@ -160,6 +160,8 @@ public class DMContainerCtrl : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
+        // A panel this one replaced clears the shared flag in its OnDestroy, after this OnEnable.
+        isActive = true;
         // setState must run before the lines are redrawn so the restraint marker follows the newly
         // chosen state in the same frame.
         setState();

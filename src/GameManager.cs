@@ -2916,7 +2916,9 @@ public class GameManager : MonoBehaviour {
                 m_memberForces.Draw(unitGridPixels, infos.influenceInfo);
                 break;
             default:
-                if (!DMContainerCtrl.isActive)
+                // The flag lags a result panel being replaced (its OnDestroy comes after the next
+                // panel's OnEnable), so forces already destroyed are not drawn.
+                if (!DMContainerCtrl.isActive || m_memberForces == null)
                 {
                    destroyMemberForces();
                 }
@@ -2985,7 +2987,7 @@ public class GameManager : MonoBehaviour {
         return i;
     }
     /// <summary>
-    /// Turns all rigid joints into hinges. Normal vertices hinge every member, and
+    /// Makes the links agree with the vertex types. Hinge vertices hinge every member, and
     /// rotation-restraining supports become their hinged counterparts (clamped to hinged, sliding
     /// to movable hinged). HingeFreeEnd vertices keep their free links. FreeEnd vertices free every
     /// member and lose their support.
@@ -2994,7 +2996,7 @@ public class GameManager : MonoBehaviour {
     {
         foreach (DrawVertex tempVertex in m_drawVertices.vertices)
         {
-            if (tempVertex.vertexType == VertexType.Rigid)
+            if (tempVertex.vertexType == VertexType.Hinge)
             {
                 foreach (DrawMember member in tempVertex.members)
                 {

@@ -198,6 +198,8 @@ namespace MomentDistrubutionMethod
         /// <param name="joLoads">所有节点荷载列表</param>
         public void setInitialMoment(int[] seqJo, ElemLoad[] eleLoads, JointLoad[] joLoads)
         {
+            // Joint loads carry joint numbers; the joints and elements here are numbered by vertex.
+            joLoads = joLoads.Select(l => new JointLoad(GameManager.gameManager.infos.getVertexIndex(l.jointNo - 1) + 1, l.lodDOF, l.lodVal)).ToArray();
             // seqJo is 1-based and is turned into the 0-based release order.
             seqJos = new int[seqJo.Length];
             for (int i = 0; i < numRestrict; i++)

@@ -1374,15 +1374,15 @@ namespace Transition
                         break;
                 }
             }
-            MDM_Element result = new MDM_Element(elemType, memInfo.i, memInfo.j,
-                                        member.EI, member.length, member.angle);
+            MDM_Element result = new MDM_Element(elemType, gameManager.drawVertices.getVertexIndex(member.startVertex) + 1,
+                                        gameManager.drawVertices.getVertexIndex(member.endVertex) + 1, member.EI, member.length, member.angle);
             return result;
         }
 
 
         /// <summary>
         /// Type selection for an unsupported start with a rigid start link. Any end link other than
-        /// Rigid or Free gives 4.
+        /// Rigid or Hinged gives 4.
         /// </summary>
         private int getIndxWhenStartLinkRigid(DrawMember currentMember)
         {
@@ -1431,7 +1431,7 @@ namespace Transition
                         break;
                 }
             }
-            else if (currentMember.endLink == MemberLink.Free)
+            else if (currentMember.endLink == MemberLink.Hinged)
             {
                 switch (currentMember.endVertex.supportType)
                 {
@@ -1511,7 +1511,7 @@ namespace Transition
                         break;
                 }
             }
-            else if (currentMember.endLink == MemberLink.Free)
+            else if (currentMember.endLink == MemberLink.Hinged)
             {
                 switch (currentMember.endVertex.supportType)
                 {
