@@ -59,7 +59,7 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
             Database.DrawMember tmpM=gameManager.drawMembers.members[i];
             int mode=TransitionInfo.getModeOfLink(tmpM);
             elements[i]=new Geo_Element(tmpM.no,
-                vertices[tmpM.startVertex.no-1],vertices[tmpM.endVertex.no-1],mode);
+                findGeoJoint(vertices, tmpM.startVertex.no),findGeoJoint(vertices, tmpM.endVertex.no),mode);
         }
         List<Geo_Support> supports=new List<Geo_Support>();
         for (int i=0;i<gameManager.drawVertices.numVertex;i++){
@@ -67,7 +67,7 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
             Geo_Element[] refElements=TransitionInfo.getSupportEles(tmpV, elements);
             if(refElements==null) continue;
             int freeD2=TransitionInfo.getSupportFreeD(tmpV.supportType);
-            Geo_Support tmpS = new Geo_Support(vertices[tmpV.no-1], freeD2, refElements);
+            Geo_Support tmpS = new Geo_Support(vertices[i], freeD2, refElements);
             supports.Add(tmpS);
         }
 
@@ -218,7 +218,7 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
             else
                 sum2+= string.Format("-F({0})*{1}", results[0].no, SectionMethod.SectionMethodResult.RoundAbs(results[0].xForceValue));
             sum2+=" = 0\n";
-            sum2 += "∴  F = " + SectionMethod.SectionMethodResult.RoundAbs(results[0].value);
+            sum2 += "∴  F = " + MathTools.round(results[0].value);
             retStr+=sum2;
         }else{
             if(results[0].no == 0)
@@ -336,7 +336,7 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
 
     public void loadTab2(bool value){
         if(value){
-            int n = int.Parse(tab1List.captionText.text[2]+"");
+            int n = tab1List.value + 1;
             float v; 
             if(float.TryParse(tab1Inputs[1].text,out v)){
                 if(v <0){v = 0;}

@@ -220,12 +220,12 @@ namespace GraphMethods
 
                         if (isLeft)
                         {
-                            // Unit vector from the shared joint along each bar, pointing away from
-                            // the body, so a positive value means tension. On the right body the
-                            // expression is the same vector written with both signs flipped.
+                            // Unit vector along the solved bar into the cut joint: a bar in
+                            // tension pulls the joint the other way, so N times it sums to the
+                            // loads. Here the joint is the bar's left end, below its right end.
                             double distance = getDistance(joOne, joTwo);
-                            result[i].xDelta = (joTwo.x - joOne.x) / distance;
-                            result[i].yDelta = (joTwo.y - joOne.y) / distance;
+                            result[i].xDelta = (joOne.x - joTwo.x) / distance;
+                            result[i].yDelta = (joOne.y - joTwo.y) / distance;
                         }
                         else
                         {
@@ -418,7 +418,7 @@ namespace GraphMethods
                     if (forces.Count() != 0)
                     {
                         isNoSupportForce = false;
-                        bool isNone = false;
+                        bool isNone = true;
                         // 构造一个节点的平衡矩阵
                         SectionMethodResult temp = new SectionMethodResult(forces[0].vertex.no);
                         
@@ -427,11 +427,11 @@ namespace GraphMethods
                         {
                             if (isEqual(force.lodVal, 0))
                             {
-                                // Unlike kind 2, one zero force at a joint drops the whole joint's
-                                // term.
-                                isNone = true;
+                                // As in kind 2, zero forces are skipped; a joint with only zero
+                                // forces adds no term.
                                 continue;
                             }
+                            isNone = false;
 
                             //对于绝对力，分解成朝向杆件的相对力
                             if (force.lodDOF == 1)
@@ -514,8 +514,8 @@ namespace GraphMethods
                     if (isLeft)
                     {
                         double distance = getDistance(joOne, joTwo);
-                        cos = (joTwo.x - joOne.x) / distance;
-                        sin = (joTwo.y - joOne.y) / distance;
+                        cos = (joOne.x - joTwo.x) / distance;
+                        sin = (joOne.y - joTwo.y) / distance;
                     }
                     else
                     {
@@ -1458,9 +1458,9 @@ namespace GraphMethods
             supportForces[0] = new SuppportForce(support3.vertex.no, direction, take);
             jointForces.Add(new Geo_JointForce(support3.vertex, direction, take));
 
-            // The arm is always the x offset between support1 and support2. Every added force so
+            // The arm is the offset across the two reactions' direction. Every added force so
             // far goes into the moment sum, including the reaction just appended.
-            take = -takeJoinMoment(support1.vertex)/ getDelta(support1.vertex,support2.vertex,1);
+            take = -takeJoinMoment(support1.vertex)/ getDelta(support1.vertex,support2.vertex,direction);
             supportForces[1] = new SuppportForce(support2.vertex.no, freeDirection, take);
             jointForces.Add(new Geo_JointForce(support2.vertex, freeDirection, take));
 

@@ -490,7 +490,7 @@ namespace Transition
             else
             {
                 MemberLink link = member.startVertex.findCurrentLinkInMember(member);
-                if (link == MemberLink.Free) startIndicate = 1;
+                if (link == MemberLink.Hinged) startIndicate = 1;
                 else if (link == MemberLink.Rigid)
                 {
                     // A rigid link at a HingeFreeEnd vertex is coded like a hinge, not as rigid.
@@ -505,7 +505,7 @@ namespace Transition
             else
             {
                 MemberLink link = member.endVertex.findCurrentLinkInMember(member);
-                if (link == MemberLink.Free) endIndicate = 1;
+                if (link == MemberLink.Hinged) endIndicate = 1;
                 else if (link == MemberLink.Rigid)
                 {
                     if (member.endVertex.vertexType == VertexType.HingeFreeEnd) endIndicate = 1;
