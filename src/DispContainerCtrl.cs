@@ -50,7 +50,7 @@ public class DispContainerCtrl : MonoBehaviour
 		int[] portions;
 		Matrix bt;
 		var PostMethodResult = gameManager.infos.postMethod.geometricVariabilityAnalysis(out portion, out bt, out portions);
-		// Displacement is computed only for a structure classified as Geometric. For any other
+		// Displacement is computed only for a structure classified as Stable. For any other
 		// result, the container closes at once and OnDestroy reports the failure.
 		if (PostMethodResult != PostMethod.GeometricMode.Stable) {
 			isNullMember = true;

@@ -291,6 +291,7 @@ public class FMContainerCtrl : MonoBehaviour
     /// </summary>
     private void loadTab2()
     {
+        if (forceMethod != null) return;
         if (fmShow.count < 1)
         {
             tab2Lb.text = "请去除约束";

@@ -302,9 +302,9 @@ namespace AlgorithmUsingPostMethod
                         }
                         else
                         {
-                            // Off-diagonal terms use a different sign combination from the
-                            // diagonal term.
-                            fmCoef[i, j] = p2 * sinA - p1 * cosA;
+                            // Off-diagonal terms are the same elongation without the strut's
+                            // own flexibility.
+                            fmCoef[i, j] = p1 * cosA + p2 * sinA;
                         }
                     }
                 }

@@ -864,15 +864,18 @@ namespace Transition
                 if (item[0] == 0)
                 {
                     int[] newInfo = (int[])item.Clone();
+                    int newDof = 0;
                     for (int i = 0; i < vInfos[vertexNo].numMember; i++)
                     {
                         int currentJNo = vInfos[vertexNo].joIndexs[i];
-                        // Only joints whose direction is still restrained (0) get a new DOF
-                        // number. newInfo[1] ends up holding the 1-based number of the last joint
-                        // changed, or keeps item[1] for kind 0 if none was changed.
+                        // Only joints whose direction is still restrained (0) get the new DOF
+                        // number, one shared by all joints of the vertex. newInfo[1] ends up
+                        // holding the 1-based number of the last joint changed, or keeps item[1]
+                        // for kind 0 if none was changed.
                         if (newJoList[currentJNo].GDOF[item[2] - 1] == 0)
                         {
-                            newJoList[currentJNo].GDOF[item[2] - 1] = MemberInfo.deltaCount++;
+                            if (newDof == 0) newDof = MemberInfo.deltaCount++;
+                            newJoList[currentJNo].GDOF[item[2] - 1] = newDof;
                             newInfo[1] = currentJNo + 1;
                         }
                     }
@@ -884,12 +887,14 @@ namespace Transition
                     newInfo[0] = 4;
                     newInfo[2] = item[2];
                     newInfo[3] = item[3];
+                    int newDof = 0;
                     for (int i = 0; i < vInfos[vertexNo].numMember; i++)
                     {
                         int currentJNo = vInfos[vertexNo].joIndexs[i];
                         if (newJoList[currentJNo].GDOF[item[2] - 1] == 0)
                         {
-                            newJoList[currentJNo].GDOF[item[2] - 1] = MemberInfo.deltaCount++;
+                            if (newDof == 0) newDof = MemberInfo.deltaCount++;
+                            newJoList[currentJNo].GDOF[item[2] - 1] = newDof;
                             newInfo[1] = currentJNo + 1;
                         }
                     }
@@ -969,6 +974,7 @@ namespace Transition
                     newInfo[2] = getAnotherJoNo(memInfos[index].j);
                     newInfo[3] = index + 1;
                     solveInfos.Add(newInfo);
+                    while (specialEles.Count < solveInfos.Count - 1) specialEles.Add(null);
                     specialEles.Add(newElemList[index]);
                     added.Add(index);
                 }
