@@ -777,7 +777,7 @@ namespace Database
 
                 int index1 = MathTools.getMaxIndexInArray(momentInMemb);
                 maxM = maxM > momentInMemb[index1] ? maxM : momentInMemb[index1];
-                if (index1 != 0 && index1 != InterfaceClass.SettingParas.drawSteps && !MathTools.isEqualZero(momentInMemb[index1]))
+                if (index1 != 0 && index1 != InterfaceClass.SettingParas.calculateSteps && !MathTools.isEqualZero(momentInMemb[index1]))
                 {
                     labelObj = gameManager.addLabel(5);
                     label = new ForceLabel(dx * index1, (float)momentInMemb[index1], labelObj);
