@@ -6,18 +6,16 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, OutCirc, InCirc, InOutCirc, OutQuad, InQuad }
+    public enum Ease { OutCirc }
 
     public class Tween
     {
         internal float delay, duration;
         internal System.Action apply;
         internal TweenCallback onComplete;
-        internal bool killed;
         internal void Schedule() { Player.After(0, Start); }
         private void Start() { Player.After(delay + duration, Finish); }
-        private void Finish() { if (killed) return; apply?.Invoke(); onComplete?.Invoke(); }
-        public void Kill() { killed = true; }
+        private void Finish() { apply?.Invoke(); onComplete?.Invoke(); }
     }
     public class Tweener : Tween { }
 
@@ -39,11 +37,6 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>The DOTween Pro animation component, as a prefab carries it; its settings are kept.</summary>
-    public class DOTweenAnimation : MonoBehaviour
-    {
-        public float delay;
-        public float duration = 1;
-        public bool autoPlay;
-    }
+    /// <summary>The DOTween Pro animation component, as a prefab carries it.</summary>
+    public class DOTweenAnimation : MonoBehaviour { }
 }

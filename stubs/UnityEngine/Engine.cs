@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static void Advance() { deltaTime = unscaledDeltaTime * timeScale; time += deltaTime; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -31,7 +31,7 @@ namespace UnityEngine
         public float deltaTime;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Return = 13, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -41,7 +41,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 mousePosition { get { return touches.Length > 0 ? (Vector3)touches[0].position : Vector3.zero; } }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool multiTouchEnabled = true;
 
         /// <summary>Set by the host before each frame.</summary>
         public static void SetTouches(params Touch[] frameTouches) { touches = frameTouches; }
@@ -52,17 +51,14 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static float dpi = 160;
     }
 
     public enum TouchScreenKeyboardType { Default, NumbersAndPunctuation, NumberPad }
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, LinuxPlayer }
 
     public static class Application
     {
         private static string dataPath = Path.Combine(Directory.GetCurrentDirectory(), "data");
         public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static readonly List<string> openedUrls = new List<string>();
         public static void OpenURL(string url) { openedUrls.Add(url); Console.WriteLine("OpenURL " + url); }
         public static void Quit() { Player.quitRequested = true; }
@@ -97,8 +93,6 @@ namespace UnityEngine
         private static void Set(string key, string v) { Values[key] = v; Save(); }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetString(string key, string v) { Set(key, v); }
         public static void SetInt(string key, int v) { Set(key, v.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float v) { Set(key, v.ToString("R", CultureInfo.InvariantCulture)); }
@@ -114,12 +108,10 @@ namespace UnityEngine
     }
     public class Texture : Object { public virtual int width { get; set; } = 1; public virtual int height { get; set; } = 1; }
     public class Texture2D : Texture { public Texture2D(int width, int height) { this.width = width; this.height = height; } }
-    public class Material : Object { public Color color = Color.white; public Texture mainTexture; }
+    public class Material : Object { }
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = texture?.name ?? "" }; }
     }
 
     /// <summary>Text files come from the Resources folder beside the program; pictures are blank
@@ -131,7 +123,6 @@ namespace UnityEngine
         public static void Register(string path, Object asset) { registered[path] = asset; }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
         {
             if (registered.TryGetValue(path, out Object asset) && type.IsInstanceOfType(asset)) return asset;
@@ -158,11 +149,11 @@ namespace UnityEngine
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal, BoldAndItalic }
 
     public class GUIStyleState { public Color textColor = Color.black; }
-    public class GUIStyle { public GUIStyleState normal = new GUIStyleState(); public TextAnchor alignment; public int fontSize; }
-    public class GUISkin { public GUIStyle label = new GUIStyle(); public GUIStyle button = new GUIStyle(); }
+    public class GUIStyle { public GUIStyleState normal = new GUIStyleState(); public TextAnchor alignment; }
+    public class GUISkin { public GUIStyle label = new GUIStyle(); }
 
     /// <summary>Immediate-mode GUI: records what the frame drew, so the host can print it.</summary>
     public static class GUI
@@ -174,13 +165,10 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { labels.Add(new KeyValuePair<Rect, string>(position, "[" + text + "]")); return false; }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public class Camera : Behaviour { public static Camera main; }
+    public class Camera : Behaviour { }
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public float scaleFactor = 1f;
     }
 
     public static class RectTransformUtility

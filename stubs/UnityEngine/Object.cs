@@ -31,37 +31,15 @@ namespace UnityEngine
         private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
         public static void Destroy(Object obj) { Player.QueueDestroy(obj); }
-        public static void Destroy(Object obj, float t) { Player.QueueDestroy(obj); }
         public static void DestroyImmediate(Object obj) { Player.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj) { }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            go?.transform.SetParent(parent, false);
-            return copy;
-        }
         public static Object Instantiate(Object original)
         {
             if (original is GameObject go) return Cloner.Clone(go);
             if (original is Component c) return Cloner.Clone(c.gameObject).GetComponent(c.GetType());
             return original;
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            if (go != null) go.transform.position = position;
-            return copy;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Player.AllObjects())
-                if (go.activeInHierarchy) { T c = go.GetComponent<T>(); if (c != null) return c; }
-            return null;
         }
     }
 
@@ -72,9 +50,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; Attach(new RectTransform()); Player.Register(this); }
-        public GameObject(string name, params Type[] types) : this(name) { foreach (Type t in types) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t); }
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
@@ -90,8 +66,6 @@ namespace UnityEngine
             if (!was && now) Player.Activated(this);
             else if (was && !now) Player.Deactivated(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal Component Attach(Component c)
         {
@@ -129,23 +103,7 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> all = new List<T>();
-            if (includeInactive || activeInHierarchy)
-            {
-                all.AddRange(GetComponents<T>());
-                foreach (Transform child in transform) all.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-            }
-            return all.ToArray();
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
 
-        public void SendMessage(string method) { foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Player.Send(mb, method); }
         public void SendMessage(string method, object arg) { foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Player.Send(mb, method, arg); }
 
         /// <summary>Active objects only; a path "a/b/c" is followed from a root object.</summary>
@@ -174,8 +132,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform) { GameObject hit = FindActiveByName(child.gameObject, name); if (hit != null) return hit; }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Player.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
     }
 
     public class Component : Object
@@ -184,17 +140,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public RectTransform rectTransform { get { return go.transform as RectTransform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public override string name { get { return go == null ? base.name : go.name; } set { if (go == null) base.name = value; else go.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return go.tag == t; }
-        public void SendMessage(string method) { go.SendMessage(method); }
     }
 
     public class Behaviour : Component
@@ -218,24 +166,10 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started;
 
         public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time, -1); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Player.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Player.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
-        public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Player.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Coroutine { internal IEnumerator routine; internal MonoBehaviour owner; }
-    public class YieldInstruction { }
-    public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { }
-        public AddComponentMenu(string menuName, int order) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName, int order) { } }
 
     /// <summary>Copies a hierarchy as Instantiate does: fields that a scene would serialize are copied,
     /// and every reference into the copied hierarchy is pointed at the copy.</summary>

@@ -2,7 +2,6 @@
 // OnDisable/OnDestroy to the scripts by name, runs Invoke timers and coroutines, advances Time and
 // does Destroy at the end of the frame. The host program drives it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -14,18 +13,16 @@ namespace UnityEngine
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<Timer> timers = new List<Timer>();
-        private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static int suspended = 1; // no messages while the scene is being built
         public static bool quitRequested;
-        public static int frameCount;
 
         private class Timer { public MonoBehaviour target; public string method; public float due; public float repeat; }
 
         /// <summary>Drops every object and timer: a fresh, empty scene (messages held until LoadScene).</summary>
         public static void Reset()
         {
-            objects.Clear(); destroyQueue.Clear(); timers.Clear(); coroutines.Clear();
-            suspended = 1; quitRequested = false; frameCount = 0;
+            objects.Clear(); destroyQueue.Clear(); timers.Clear();
+            suspended = 1; quitRequested = false;
             Time.Reset();
             Input.SetTouches();
             EventSystems.EventSystem.current = null;
@@ -95,12 +92,11 @@ namespace UnityEngine
             return methods[(t, name, argc)] = found;
         }
 
-        /// <summary>One frame: Start for new scripts, Update, timers, coroutines, LateUpdate, OnGUI, then Destroy.</summary>
+        /// <summary>One frame: Start for new scripts, Update, timers, LateUpdate, OnGUI, then Destroy.</summary>
         /// <summary>eventSystem runs where the EventSystem's own Update would: after Start, before
         /// the other scripts' Update; what it activates waits for the next frame.</summary>
         public static void Frame(System.Action eventSystem = null)
         {
-            frameCount++;
             Time.Advance();
             List<MonoBehaviour> live = LiveScripts();
             foreach (MonoBehaviour mb in live) if (!mb.started && Live(mb)) { mb.started = true; Send(mb, "Start"); }
@@ -111,7 +107,6 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in live) if (mb.started && Live(mb)) Send(mb, "Update");
             RunTimers();
-            RunCoroutines();
             foreach (MonoBehaviour mb in LiveScripts()) if (mb.started && Live(mb)) Send(mb, "LateUpdate");
             GUI.BeginFrame();
             foreach (MonoBehaviour mb in LiveScripts()) if (mb.started && Live(mb)) Send(mb, "OnGUI");
@@ -132,8 +127,6 @@ namespace UnityEngine
         {
             timers.Add(new Timer { target = mb, method = method, due = Time.time + delay, repeat = repeat });
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string method) { timers.RemoveAll(t => t.target == (object)mb && (method == null || t.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return timers.Any(t => t.target == (object)mb && t.method == method); }
 
         private static void RunTimers()
         {
@@ -150,31 +143,6 @@ namespace UnityEngine
         private class Action : Tuple<float, System.Action> { public Action(float due, System.Action a) : base(due, a) { } }
         private static readonly List<Action> actions = new List<Action>();
         public static void After(float seconds, System.Action action) { actions.Add(new Action(Time.time + seconds, action)); }
-
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
-        {
-            Coroutine c = new Coroutine { routine = routine, owner = mb };
-            if (Step(c)) coroutines.Add(c);
-            return c;
-        }
-        internal static void StopCoroutines(MonoBehaviour mb) { coroutines.RemoveAll(c => c.owner == (object)mb); }
-        private static readonly Dictionary<Coroutine, float> waits = new Dictionary<Coroutine, float>();
-        private static bool Step(Coroutine c)
-        {
-            if (!c.routine.MoveNext()) return false;
-            if (c.routine.Current is WaitForSeconds w) waits[c] = Time.time + w.seconds;
-            return true;
-        }
-        private static void RunCoroutines()
-        {
-            foreach (Coroutine c in coroutines.ToList())
-            {
-                if (c.owner.destroyed) { coroutines.Remove(c); continue; }
-                if (waits.TryGetValue(c, out float due) && due > Time.time) continue;
-                waits.Remove(c);
-                if (!Step(c)) coroutines.Remove(c);
-            }
-        }
 
         internal static void QueueDestroy(Object obj) { if (!ReferenceEquals(obj, null) && !destroyQueue.Contains(obj)) destroyQueue.Add(obj); }
 

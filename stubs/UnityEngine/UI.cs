@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
@@ -21,9 +20,7 @@ namespace UnityEngine.Events
     {
         protected List<TDelegate> listeners = new List<TDelegate>();
         public void AddListener(TDelegate call) { listeners.Add(call); }
-        public void RemoveListener(TDelegate call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() { return listeners.Count; }
         internal override UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap)
         {
             UnityEventOf<TDelegate> copy = (UnityEventOf<TDelegate>)Activator.CreateInstance(GetType());
@@ -58,15 +55,11 @@ namespace UnityEngine.EventSystems
         public Vector2 delta;
         public Vector2 pressPosition;
         public Camera pressEventCamera;
-        public GameObject pointerPress;
-        public int pointerId;
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
-        public Vector2 screenPosition;
     }
 
     /// <summary>The host says which UI object lies under a screen point (the one it clicks);
@@ -76,7 +69,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current;
         private GameObject hitObject;
         private Vector2 hitPosition;
-        public GameObject currentSelectedGameObject;
 
         private void Awake() { current = this; }
 
@@ -87,11 +79,8 @@ namespace UnityEngine.EventSystems
             raycastResults.Clear();
             if (hitObject == null || !hitObject.activeInHierarchy || eventData.position != hitPosition) return;
             for (Transform t = hitObject.transform; t != null && t.GetComponent<Canvas>() == null; t = t.parent)
-                raycastResults.Add(new RaycastResult { gameObject = t.gameObject, screenPosition = hitPosition });
+                raycastResults.Add(new RaycastResult { gameObject = t.gameObject });
         }
-
-        public bool IsPointerOverGameObject() { return hitObject != null && hitObject.activeInHierarchy; }
-        public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -106,11 +95,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool raycastTarget = true;
-        public Material material;
         public void SetVerticesDirty() { }
-        public void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -125,34 +110,22 @@ namespace UnityEngine.UI
         public int fontSize = 14;
         public TextAnchor alignment = TextAnchor.UpperLeft;
         public FontStyle fontStyle;
-        public bool supportRichText = true;
         public bool resizeTextForBestFit;
         public int resizeTextMaxSize = 40;
         public HorizontalWrapMode horizontalOverflow;
         public VerticalWrapMode verticalOverflow;
-        public float preferredWidth { get { return text.Length * fontSize * 0.6f; } }
-        public float preferredHeight { get { return fontSize * 1.2f * (text.Count(c => c == '\n') + 1); } }
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public Sprite overrideSprite;
-        public Type type;
-        public bool preserveAspect;
-        public float fillAmount = 1;
-        public void SetNativeSize() { }
-        public enum Type { Simple, Sliced, Tiled, Filled }
     }
-
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
         public Graphic targetGraphic;
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -212,7 +185,6 @@ namespace UnityEngine.UI
             foreach (Toggle t in toggles.ToArray()) if (t != toggle) t.Set(false, sendCallback);
         }
         public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
         public void SetAllTogglesOff(bool sendCallback = true)
         {
             bool old = allowSwitchOff;
@@ -224,7 +196,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard, IntegerNumber, DecimalNumber }
         public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
@@ -232,11 +204,8 @@ namespace UnityEngine.UI
         [SerializeField] private string m_Text = "";
         public ContentType contentType;
         public TouchScreenKeyboardType keyboardType;
-        public int characterLimit;
-        public bool readOnly;
         public Text textComponent;
         public Graphic placeholder;
-        public bool isFocused { get { return false; } }
 
         public string text
         {
@@ -253,8 +222,6 @@ namespace UnityEngine.UI
 
         /// <summary>What a user's typing does: the text changes, then editing ends.</summary>
         public void Type(string value) { text = value; onEndEdit.Invoke(m_Text); }
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { }
     }
 
     public class Dropdown : Selectable
@@ -262,11 +229,8 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         public class DropdownEvent : UnityEvent<int> { }
 
@@ -274,8 +238,6 @@ namespace UnityEngine.UI
         [SerializeField] private int m_Value;
         public DropdownEvent onValueChanged = new DropdownEvent();
         public Text captionText;
-        public Image captionImage;
-        public Text itemText;
 
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
 
@@ -299,16 +261,13 @@ namespace UnityEngine.UI
         {
             if (captionText != null) captionText.text = m_Options.Count > 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : "";
         }
-        public void AddOptions(List<OptionData> list) { m_Options.AddRange(list); RefreshShownValue(); }
         public void AddOptions(List<string> list) { m_Options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
     }
 
     public class Scrollbar : Selectable
     {
         public class ScrollEvent : UnityEvent<float> { }
         [SerializeField] private float m_Value;
-        public float size = 0.2f;
         public int numberOfSteps;
         public ScrollEvent onValueChanged = new ScrollEvent();
 
@@ -333,22 +292,16 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content;
-        public float verticalNormalizedPosition = 1;
-        public float horizontalNormalizedPosition;
     }
 
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Color32 color;
-        public Vector2 uv0;
     }
 
     public class VertexHelper
     {
         private readonly List<UIVertex> stream = new List<UIVertex>();
-        public int currentVertCount { get { return stream.Count; } }
         public void Clear() { stream.Clear(); }
         public void GetUIVertexStream(List<UIVertex> output) { output.Clear(); output.AddRange(stream); }
         public void AddUIVertexTriangleStream(List<UIVertex> verts) { stream.AddRange(verts); }

@@ -8,8 +8,8 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-    public enum LineType { Continuous, Discrete, Points }
-    public enum EndCap { Front, Back, Both, Mirror, None }
+    public enum LineType { Continuous, Discrete }
+    public enum EndCap { Front }
 
     public class VectorLine
     {
@@ -25,7 +25,6 @@ namespace Vectrosity
         public float textureOffset;
         public string endCap;
         public bool active = true;
-        public int drawCount;
         public RectTransform rectTransform = new GameObject("VectorLine").GetComponent<RectTransform>();
         private readonly List<Color> colors = new List<Color>();
         private readonly List<float> widths = new List<float>();
@@ -63,8 +62,6 @@ namespace Vectrosity
             get { return lineColor; }
             set { lineColor = value; SyncSegments(); for (int i = 0; i < colors.Count; i++) colors[i] = value; }
         }
-        public Color GetColor(int segment) { SyncSegments(); return colors[segment]; }
-        public float GetWidth(int segment) { SyncSegments(); return widths[segment]; }
 
         public float lineWidth
         {
@@ -91,7 +88,7 @@ namespace Vectrosity
             SyncSegments();
         }
 
-        public void Draw() { SyncSegments(); drawCount++; }
+        public void Draw() { SyncSegments(); }
 
         /// <summary>segments pieces of a circle from point index; a discrete line takes two points a piece.</summary>
         public void MakeCircle(Vector2 origin, float radius, int segments, int index) { MakeCircle(origin, radius, segments, 0f, index); }
