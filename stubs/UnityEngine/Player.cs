@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's frame loop: sends Awake/OnEnable/Start/Update/LateUpdate/OnGUI/
-// OnDisable/OnDestroy to the scripts by name, runs Invoke timers and coroutines, advances Time and
+// OnDisable/OnDestroy to the scripts by name, runs Invoke timers, advances Time and
 // does Destroy at the end of the frame. The host program drives it.
 using System;
 using System.Collections.Generic;
