@@ -193,8 +193,7 @@ namespace UnityEngine
     /// nothing is paid.</summary>
     public class AndroidJavaObject
     {
-        private readonly string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string method, params object[] args)
         {
             if (!method.EndsWith("Pay") || method == "InitTryPay") return;

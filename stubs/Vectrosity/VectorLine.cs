@@ -14,7 +14,6 @@ namespace Vectrosity
     public class VectorLine
     {
         public static readonly List<VectorLine> all = new List<VectorLine>();
-        private static readonly Dictionary<string, Texture2D[]> endCaps = new Dictionary<string, Texture2D[]>();
 
         public string name;
         public List<Vector2> points2;
@@ -159,7 +158,8 @@ namespace Vectrosity
             return false;
         }
 
-        public static void SetEndCap(string name, EndCap capType, float offset, params Texture2D[] textures) { endCaps[name] = textures; }
+        // End caps are drawing only; nothing is rendered here.
+        public static void SetEndCap(string name, EndCap capType, float offset, params Texture2D[] textures) { }
 
         public static void Destroy(ref VectorLine line)
         {
