@@ -297,15 +297,15 @@ public class DynamicsContainerCtrl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Matches a ball by member number (the input starts at 1, stored elemNo starts at 0) and by
-    /// relative position. If a match is found, it becomes currentBall.
+    /// Matches a ball by member number (the input, turned into the member's list index, which a
+    /// ball's elemNo stores) and by relative position. If a match is found, it becomes currentBall.
     /// </summary>
     bool isContainsMassBall(string noStr, string scalePosStr) {
         int elemNo;
         if (!int.TryParse(noStr, out elemNo)) {
             return false;
         }
-        elemNo--;
+        elemNo = gameManager.drawMembers.getMemberIndex(elemNo);
         float scalePos;
         if (!float.TryParse(scalePosStr, out scalePos)) {
             return false;
@@ -406,9 +406,8 @@ public class DynamicsContainerCtrl : MonoBehaviour {
                                 smallWindowCtrl.setLabel(SmallWindowState.Alert, "添加失败\n质量球质量太小");
                                 return;
                             }
-                            // Here memberIndex is the member number, which starts at 1.
-                            // isContainsMassBall compares ball.elemNo with that number minus 1.
-                            DynamicMassBall ball = new DynamicMassBall(memberIndex, value, valueM);
+                            // The ball takes the element number, the member's list index plus 1.
+                            DynamicMassBall ball = new DynamicMassBall(gameManager.drawMembers.getMemberIndex(memberIndex) + 1, value, valueM);
                             massBalls.Add(ball);
                             isContainsBall = true;
                             currentBall = ball;
@@ -496,7 +495,7 @@ public class DynamicsContainerCtrl : MonoBehaviour {
         for (int i = 0; i < count; i++) {
             int lineStartIndex = i * 50;
             // get position of ball
-            DrawMember member = gameManager.drawMembers.findMember(massBalls[i].elemNo + 1);
+            DrawMember member = gameManager.drawMembers.members[massBalls[i].elemNo];
             Vector2 spherePos = member.startVertex.screenPos
                 + (float)massBalls[i].scalePos * (member.endVertex.screenPos - member.startVertex.screenPos);
             

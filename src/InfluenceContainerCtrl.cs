@@ -130,8 +130,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
 
     /// <summary>
     /// Resets tab 1 to member members[0], normalized position 0.5 and list index 2. The
-    /// InfluenceInfo built here uses member number 1, so it matches the shown number only when
-    /// members[0].no is 1.
+    /// InfluenceInfo built here uses element number 1, the element of members[0].
     /// </summary>
     private void initialization()
     {
@@ -420,7 +419,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
                 tab1Lb.text = "距离左端" + member.startVertex.ToString();
                 
                 InfluenceInfo temp = gameManager.infos.influenceInfo;
-                gameManager.infos.influenceInfo = new InfluenceInfo(temp.forceDirection, temp.forceType, intNo, temp.scalePos);
+                gameManager.infos.influenceInfo = new InfluenceInfo(temp.forceDirection, temp.forceType, gameManager.infos.getElementIndex(member) + 1, temp.scalePos);
                 gameManager.freshInfluenceLine();
             }
             else
@@ -510,6 +509,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             if (member != null)
             {
                 tab3Lbs[0].text = "距离左端" + member.startVertex.ToString();
+                int elemNo = gameManager.infos.getElementIndex(member) + 1;
                 double sc = 0;
                 if (double.TryParse(tab3Inputs[1].text, out sc))//tab3Lbs[1]是影响力
                 {
@@ -527,13 +527,13 @@ public class InfluenceContainerCtrl : MonoBehaviour {
                     // type, member and position of the variable.
                     if(temp.isSupport == true)
                     {
-                        float force = (float)gameManager.infos.postMethod.getInfluencialSupportForce(temp.forceDirection, intNo, sc);
+                        float force = (float)gameManager.infos.postMethod.getInfluencialSupportForce(temp.forceDirection, elemNo, sc);
                         tab3Lbs[1].text = string.Empty + MathTools.round(force);
                     }
                     else
                     {
                         float force = (float)gameManager.infos.postMethod.getInfluencialInternalForce(
-                           temp.forceDirection, temp.forceType, temp.no, temp.scalePos, intNo, sc);
+                           temp.forceDirection, temp.forceType, temp.no, temp.scalePos, elemNo, sc);
                         tab3Lbs[1].text = string.Empty + MathTools.round(force);
                     }
                 }
@@ -572,6 +572,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             if (int.TryParse(tab3Inputs[0].text, out no) 
                 && gameManager.drawMembers.isContainsMemberNo(no) )    
             {
+                no = gameManager.infos.getElementIndex(gameManager.drawMembers.findMember(no)) + 1;
                 if (infos.isSupport == true)
                 {
                     float force = (float)gameManager.infos.postMethod.getInfluencialSupportForce(infos.forceDirection, no, temp);
@@ -608,6 +609,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             if (int.TryParse(tab3Inputs[0].text, out no) 
                 && gameManager.drawMembers.isContainsMemberNo(no))
             {
+                no = gameManager.infos.getElementIndex(gameManager.drawMembers.findMember(no)) + 1;
                 if (infos.isSupport == true)
                 {
                     float inf = (float)gameManager.infos.postMethod.getInfluencialSupportForce(infos.forceDirection, no, force);

@@ -57,7 +57,7 @@ public class MotionEqContainerCtrl : MonoBehaviour {
         int vCount;
         int[] restrains;
         Matrix RT;
-        // Only a structure the analysis marks as OTHER is handled; any other mode closes the
+        // Only a structure the analysis marks as Stable is handled; any other mode closes the
         // window at once, and isNullMember makes OnDestroy show the alert instead of destroying a
         // line that was never made.
         if (gameManager.infos.postMethod.geometricVariabilityAnalysis(out vCount, out RT, out restrains) != PostMethod.GeometricMode.Stable) {

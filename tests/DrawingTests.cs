@@ -30,7 +30,7 @@ namespace Tests
             Harness h = new Harness();
             for (int i = 0; i < 13; i++) h.Draw(-4 + i % 7, i < 7 ? 2 : -2, -4 + i % 7, i < 7 ? 1 : -3);
             Assert.Equal(26, Gm.drawVertices.numVertex);
-            h.Draw(4, 4, 4, 3);
+            h.Draw(-4, 2, -3, 3);                                          // from vertex A to a new point
             Assert.Equal(26, Gm.drawVertices.numVertex);
             Assert.Contains("最多生成26个点", h.Show());
         }

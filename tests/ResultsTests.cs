@@ -301,5 +301,46 @@ namespace Tests
             Assert.Equal(new[] { 1f, -1f }, Values().Select(v => (float)Math.Round(v, 2)));
             h.NoErrors();
         }
+
+        /// <summary>A(0,0)-B(2,0)-C(4,0), hinged at A, roller at C, 6 down at B; with a gap, a member drawn second
+        /// from B and deleted, so the second beam member is (3). The influence value at its middle for M at its
+        /// quarter, the unit-load deflection there and the first frequency with a ball there (issue 20).</summary>
+        private static string[] GapPanels(bool gap)
+        {
+            Harness h = new Harness();
+            h.Draw(0, 0, 2, 0);
+            if (gap) h.Draw(2, 0, 2, 2);
+            h.Draw(2, 0, 4, 0);
+            if (gap)
+            {
+                h.Tool("DrawBtn", "SingleSelectBtn");
+                h.Run("tap " + Harness.P(2, 1), "click Canvas/SideBtns/Btn2", "click Canvas/SmallWindowContainer/SmallWindow/Btn1", "wait 0.3");
+            }
+            Support(h, 1, 0, 0);
+            Support(h, 6, 4, 0);
+            Force(h, 2, 0, 6);
+            string no = gap ? "3" : "2", D = "Canvas/ContainersParent/DispContainer(Clone)/", Y = "Canvas/ContainersParent/DynamicsContainer(Clone)/";
+            h.Tool("AIBtn", "InfluenceLineBtn");
+            h.Run("type " + Inf + "Content1/Input2 " + no, "type " + Inf + "Content1/Input3 0.25", "click " + Inf + "Tabs/Tab3",
+                  "type " + Inf + "Content3/Input1 " + no, "type " + Inf + "Content3/Input2 0.5");
+            string influence = Harness.Get<Text>(Inf + "Content3/Label2").text;
+            h.Run("click " + Inf + "ReturnBtn", "wait 0.3");
+            h.Tool("AIBtn", "DisplacementBtn");
+            h.Run("type " + D + "Content1/Input1 " + no, "type " + D + "Content1/Input2 0.5", "type " + D + "Content1/Input3 270", "click " + D + "Tabs/Tab2", "wait 0.3");
+            string disp = Harness.Get<Text>(D + "Content2/Label2").text;
+            h.Run("click " + D + "ReturnBtn", "wait 0.3");
+            h.Tool("AIBtn", "DynamicsBtn");
+            h.Run("type " + Y + "Content1/Input1 " + no, "type " + Y + "Content1/Input2 0.5", "type " + Y + "Content1/Input3 1",
+                  "click " + Y + "Content1/Btn1", "click " + Y + "Tabs/Tab2", "wait 0.3");
+            string dyn = Harness.Get<Text>(Y + "Content2/Label3").text;
+            h.NoErrors();
+            return new[] { influence, disp.Substring(disp.LastIndexOf('=')), dyn };
+        }
+
+        [Fact]
+        public void InfluenceDisplacementAndDynamicsGiveTheSameValuesWhenMemberNumbersHaveAGap()
+        {
+            Assert.Equal(GapPanels(false), GapPanels(true));
+        }
     }
 }

@@ -58,9 +58,7 @@ namespace Database
 
         public bool add(DrawVertex newVertex)
         {
-            // The check passes while the count is 26 or less, so a 27th joint can still be added;
-            // getNextNo would then give it number 27.
-            if (numVertex > 26) return false;
+            if (numVertex >= 26) return false;
             // The number is assigned before the joint is added, so getNextNo sees only the
             // existing joints, which are kept sorted by number.
             newVertex.no = getNextNo();
