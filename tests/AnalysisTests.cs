@@ -274,6 +274,30 @@ namespace Tests
             return h;
         }
 
+        /// <summary>Pratt truss A(0,0) B(2,0) C(4,0) D(6,0), E(2,2) F(4,2) of hinged bars, hinged at A, roller
+        /// at D, 12 down at (loadX, 0). Bars: 1 AB, 2 BC, 3 CD, 4 EF, 5 AE, 6 BE, 7 EC, 8 CF, 9 FD. Three-hinged, it
+        /// is hinged at D too and has no CD, so the bars after BC are one lower. With gap, a bar drawn second from B
+        /// and deleted leaves bar 2 and vertex 3 unused, so the bars from BC on are one higher.</summary>
+        private static Harness Pratt(float loadX, bool gap, bool threeHinged = false)
+        {
+            Harness h = new Harness();
+            Hinged(h);
+            Bars(h, 0, 0, 2, 0);
+            if (gap) Bars(h, 2, 0, 2, -2);
+            Bars(h, 2, 0, 4, 0);
+            if (!threeHinged) Bars(h, 4, 0, 6, 0);
+            Bars(h, 2, 2, 4, 2, 0, 0, 2, 2, 2, 0, 2, 2, 2, 2, 4, 0, 4, 0, 4, 2, 4, 2, 6, 0);
+            if (gap)
+            {
+                h.Tool("DrawBtn", "SingleSelectBtn");
+                h.Run("tap " + Harness.P(2, -1), "click Canvas/SideBtns/Btn2", "click Canvas/SmallWindowContainer/SmallWindow/Btn1", "wait 0.3");
+            }
+            Supports(h, 1, 0, 0);
+            if (threeHinged) h.Run("tap " + Harness.P(6, 0)); else Supports(h, 6, 6, 0);
+            Load(h, loadX, 0, 12, 270);
+            return h;
+        }
+
         [Fact]
         public void AMomentCutKeepsTheSignOfAChordInCompression()
         {
@@ -352,6 +376,30 @@ namespace Tests
             h.Tool("AIBtn", "SectionMethodBtn");
             Assert.Equal(5, Force(h, 2, 1), 2);
             h.NoErrors();
+        }
+
+        [Fact]
+        public void GapsInBarAndVertexNumbersChangeNeitherTheBodiesNorTheForces()
+        {
+            string[] bodies = new string[2], w = new string[2];
+            double[][] f = new double[2][];
+            for (int gap = 0; gap < 2; gap++)
+            {
+                Harness h = Pratt(4, gap == 1, true);
+                h.Tool("AIBtn", "GeometricBtn2");
+                bodies[gap] = Text(G2 + "Content1/Label5");
+                h.Run("click " + G2 + "Tabs/Tab2");
+                w[gap] = Text(G2 + "Content2/Label1");
+                h.Run("click " + G2 + "ReturnBtn", "wait 0.3");
+                h.Tool("AIBtn", "SectionMethodBtn");
+                f[gap] = new[] { Force(h, 1, 1), Force(h, 4 + gap, 1), Force(h, 8 + gap, 1) };   // AB, AE, FD
+                h.NoErrors();
+            }
+            Assert.Equal("(4) (5) (1) (6) (2) (3) (7) (8) ", bodies[0]);
+            Assert.Equal("(5) (6) (1) (7) (3) (4) (8) (9) ", bodies[1]);
+            Assert.Equal(w[0], w[1]);
+            Assert.Equal(new[] { -4, -5.66, -11.31 }, f[0]);
+            Assert.Equal(f[0], f[1]);
         }
     }
 }

@@ -116,7 +116,7 @@ namespace GraphMethods
             bool isLeft = true;
 
             //已知条件
-            Geo_Element ele = elements[sectionEles[1] - 1];
+            Geo_Element ele = findElementWithEleNo(sectionEles[1]);
             
             //元素类型 + 元素序号
             if (sectionEles[0] == 1)
@@ -126,7 +126,7 @@ namespace GraphMethods
 
 
                 // 交点当成脱离体的节点
-                Geo_Joint firstOne = findCrossPoint(ele, elements[sectionEles[2] - 1]);
+                Geo_Joint firstOne = findCrossPoint(ele, findElementWithEleNo(sectionEles[2]));
                 if (firstOne.no != findLeftJoint(ele).no)
                 {
                     isLeft = false;
@@ -209,7 +209,7 @@ namespace GraphMethods
                 {
                     for (int i = 0; i < 2; ++i)
                     {
-                        Geo_Element eleOne = elements[currentEleNo[i] - 1];
+                        Geo_Element eleOne = findElementWithEleNo(currentEleNo[i]);
                         result[i] = new SectionMethodResult(eleOne.no);
                         Geo_Joint joOne = findLeftJoint(eleOne);
                         Geo_Joint joTwo = joOne == eleOne.startJ ? eleOne.endJ : eleOne.startJ;
@@ -274,11 +274,11 @@ namespace GraphMethods
 
                 // 找交点 ： 在第2，3个元素中确定
                 int indexForJoint = 3;
-                Geo_Joint joCrossPoint = GraphMethod.virtualHinge(elements[sectionEles[2] - 1], elements[sectionEles[indexForJoint] - 1]);
+                Geo_Joint joCrossPoint = GraphMethod.virtualHinge(findElementWithEleNo(sectionEles[2]), findElementWithEleNo(sectionEles[indexForJoint]));
                 // A no of -8 marks parallel bars with no finite meeting point, so the next cut bar
                 // is tried. This needs at least one later bar that is not parallel.
                 while (joCrossPoint.no == -8) {
-                    joCrossPoint = GraphMethod.virtualHinge(elements[sectionEles[2] - 1], elements[sectionEles[++indexForJoint] - 1]);
+                    joCrossPoint = GraphMethod.virtualHinge(findElementWithEleNo(sectionEles[2]), findElementWithEleNo(sectionEles[++indexForJoint]));
                 }
 
                 // 求弯矩和
@@ -409,7 +409,7 @@ namespace GraphMethods
 
                 double verticalForce = 0;
                 // Unit vector of the second cut bar from its left end: [0] is cos and [1] is sin.
-                double[] angels = getAngelOfEle(elements[sectionEles[2] - 1]);
+                double[] angels = getAngelOfEle(findElementWithEleNo(sectionEles[2]));
 
                 //竖向力求和
                 foreach (Geo_Joint jo in freeVertices)
@@ -503,7 +503,7 @@ namespace GraphMethods
                 result[0] = new SectionMethodResult(0, true);
                 if (!isNoSupportForce)
                 {
-                    Geo_Element currentEle = elements[sectionEles[1] - 1];
+                    Geo_Element currentEle = findElementWithEleNo(sectionEles[1]);
                     result[0] = new SectionMethodResult(currentEle.no);
                     Geo_Joint joOne = findLeftJoint(currentEle);
                     Geo_Joint joTwo = joOne == currentEle.startJ ? currentEle.endJ : currentEle.startJ;
@@ -557,7 +557,7 @@ namespace GraphMethods
             List<Geo_Element> result = new List<Geo_Element>();
 
             // 固定起始节点
-            Geo_Joint firstFreeJo = elements[currentEleNo[1] - 1].startJ;// 随便选的杆2的startJ
+            Geo_Joint firstFreeJo = findElementWithEleNo(currentEleNo[1]).startJ;// 随便选的杆2的startJ
             freeBodyVertices.Add(firstFreeJo);
 
             // 广度优先搜索连通界
@@ -568,13 +568,13 @@ namespace GraphMethods
                 Geo_Joint jo = queue.Dequeue();
                 for (GNode gNode = jo.gRelativeJs.first; gNode != null; gNode = gNode.next)
                 {
-                    Geo_Element eleTemp = elements[gNode.eleNo - 1];
+                    Geo_Element eleTemp = findElementWithEleNo(gNode.eleNo);
                     // Cut bars are never crossed, and each bar is taken once through its tag.
                     if (!eleTemp.tag && !currentEleNo.Contains(gNode.eleNo))
                     {
                         result.Add(eleTemp);
                         eleTemp.tag = true;
-                        Geo_Joint joTemp = vertices[gNode.value - 1];
+                        Geo_Joint joTemp = findJointWithNo(gNode.value);
                         if (!joTemp.mark)
                         {
                             queue.Enqueue(joTemp);
@@ -1346,16 +1346,15 @@ namespace GraphMethods
                 if (support.freeD == 1)
                 {
                     if (preBarTopVertex != null) {
-                        wholeEles.Add(addElement(preBarTopVertex, support.vertex, elements.Count() + 1));
+                        wholeEles.Add(addElement(preBarTopVertex, support.vertex, elements.Max(e => e.no) + 1));
                     }
                     preBarTopVertex = support.vertex;
                 }else if (support.freeD == 101)
                 {
-                    // New joint and element numbers are taken as count + 1, because joints and
-                    // bars are 1-based and addressed as list[no - 1]. They must be appended in
-                    // that order.
-                    int verIntMax = vertices.Count() + 1;
-                    int eleIntMmax = elements.Count() + 1;
+                    // New joint and element numbers are taken as the largest number + 1, so they
+                    // never clash with a drawn one.
+                    int verIntMax = vertices.Max(v => v.no) + 1;
+                    int eleIntMmax = elements.Max(e => e.no) + 1;
                     Geo_Joint joOne = new Geo_Joint(verIntMax, support.vertex.x, support.vertex.y - 0.1);
                     if (preBarTopVertex != null)
                     {
@@ -1375,8 +1374,8 @@ namespace GraphMethods
 
                 }else if (support.freeD == 11)
                 {
-                    int verIntMax = vertices.Count() + 1;
-                    int eleIntMmax = elements.Count() + 1;
+                    int verIntMax = vertices.Max(v => v.no) + 1;
+                    int eleIntMmax = elements.Max(e => e.no) + 1;
                     Geo_Joint joOne = new Geo_Joint(verIntMax, support.vertex.x - 0.1, support.vertex.y);
                     if (preBarTopVertex != null)
                     {
@@ -1472,8 +1471,8 @@ namespace GraphMethods
         }
 
         /// <summary>
-        /// Adds a bar of kind 1001 and links both joints in the adjacency lists. index must equal
-        /// elements.Count after the add, or lookups by elements[no - 1] go to the wrong bar.
+        /// Adds a bar of kind 1001 and links both joints in the adjacency lists. index must be a
+        /// number no other bar has.
         /// </summary>
         public int addElement(Geo_Joint vertex1, Geo_Joint vertex2, int index) 
         {

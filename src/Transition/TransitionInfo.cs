@@ -533,9 +533,8 @@ namespace Transition
             {
                 if (member.getVertexMemberLink(vertex) != MemberLink.Free)
                 {
-                    // Geo elements are indexed by member.no - 1, so member numbers must be 1-based
-                    // and match the array order.
-                    supportEles.Add(elements[member.no - 1]);
+                    // Geo elements carry their member's number, which may have gaps.
+                    supportEles.Add(Array.Find(elements, e => e.no == member.no));
                 }
             }
             if (supportEles.Count == 0) return null;
