@@ -233,7 +233,7 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
             }
             retStr+="+F'y = 0\n";
             double roundYValue = SectionMethod.SectionMethodResult.RoundAbs(results[0].yForceValue);
-            if(results[0].yDelta>0)
+            if(results[0].yForceValue<=0)
                 retStr+="∴ F'y = " + roundYValue + "\n";
             else
                 retStr+="∴ F'y = -" + roundYValue + "\n";

@@ -324,6 +324,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ATermAfterANegativeOneHasItsSignAndFyIsMinusTheTerms()
+        {
+            Harness h = Pratt(2, false);
+            h.Tool("AIBtn", "SectionMethodBtn");
+            Assert.Equal(-4, Force(h, 4, 1, out string eq), 2);           // EF about C
+            Assert.Contains("-12*2(B点)+8*4(A点)+F(4)*2 = 0", eq);
+            Assert.Equal(-5.66, Force(h, 7, 1, out eq), 2);               // EC by projection, in compression
+            Assert.Contains("-12(点B)+8(点A)+F'y = 0\n∴ F'y = 4\n", eq);
+            Assert.Equal(12, Force(h, 6, 1, out eq), 2);                  // BE by projection, in tension
+            Assert.Contains("-12(点B)+F'y = 0\n∴ F'y = 12\n", eq);
+            h.NoErrors();
+        }
+
+        [Fact]
         public void ThreeLinkSupportsTakeTheMomentArmAcrossTheTwoParallelLinks()
         {
             // A(2,0) on a Y link, B(0,0) and C(0,2) on X links, 10 down at C.

@@ -1900,6 +1900,7 @@ namespace GraphMethods
                             else
                             {
                                 temp = temp + "-" + RoundAbs(xForceValue);
+                                isFirst = false;
                             }
                         }
                         else
@@ -1931,6 +1932,7 @@ namespace GraphMethods
                             else
                             {
                                 temp = temp + "-" + RoundAbs(yForceValue);
+                                isFirst = false;
                             }
                         }
                         else
@@ -1966,6 +1968,7 @@ namespace GraphMethods
                             }
                         }else{
                             temp = temp + "-" + RoundAbs(value) + "*" + RoundAbs(xDelta);
+                            isFirst = false;
                         }
                     }
                     else
@@ -1985,6 +1988,7 @@ namespace GraphMethods
                         else
                         {
                             temp = temp + "-" + RoundAbs(value) + "*" + RoundAbs(yDelta);
+                            isFirst = false;
                         }
                     }
                     temp = temp + "(杆" + no + ")";
@@ -2008,8 +2012,7 @@ namespace GraphMethods
                         // 如果x力矩值为正
                         if (xForceValue * yDelta > 0)
                         {
-                            // The term's sign is the sign of the moment, not of the force. A
-                            // negative term never clears isFirst, so it is printed with its "-".
+                            // The term's sign is the sign of the moment, not of the force.
                             if (isFirst)
                             {
                                 isFirst = false;
@@ -2021,6 +2024,7 @@ namespace GraphMethods
                             }
                         }else{
                             temp = temp + "-" + RoundAbs(xForceValue) + "*" + RoundAbs(yDelta);
+                            isFirst = false;
                         }
                     }
                     // 判断绝对y方向力是否为0，不为0则按输出
@@ -2042,6 +2046,7 @@ namespace GraphMethods
                         else
                         {
                             temp = temp + "-" + RoundAbs(yForceValue) + "*" + RoundAbs(xDelta);
+                            isFirst = false;
                         }
                     }
                     temp = temp + "(" + transformNoToVertexNo(no) + "点)";
@@ -2067,6 +2072,7 @@ namespace GraphMethods
                         else
                         {
                             temp = temp + "-" + RoundAbs(xForceValue) + "*" + RoundAbs(yDelta);
+                            isFirst = false;
                         }
                     }
                     if (!isEqual(yForceValue, 0))
@@ -2086,6 +2092,7 @@ namespace GraphMethods
                         else
                         {
                             temp = temp + "-" + RoundAbs(yForceValue) + "*" + RoundAbs(xDelta);
+                            isFirst = false;
                         }
                     }
                     temp = temp + "(杆" + no + ")";
@@ -2129,6 +2136,7 @@ namespace GraphMethods
                     else
                     {
                         temp = temp + "-" + RoundAbs(yForceValue);
+                        isFirst = false;
                         // 是否为绝对力
                         if (!isEleLoad)
                         {
