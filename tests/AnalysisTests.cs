@@ -393,6 +393,25 @@ namespace Tests
         }
 
         [Fact]
+        public void BarsAddedAtSupportsTakeNumbersNoMemberHas()
+        {
+            // Hinged bars A(0,0) B(3,0) C(6,0) D(3,3), bar 1 renumbered 7: the bars are 2..5 and 7.
+            Harness h = new Harness();
+            Hinged(h);
+            Bars(h, 0, 0, 3, 0, 3, 0, 6, 0, 3, 3, 6, 0, 0, 0, 3, 3, 3, 0, 3, 3);
+            h.Tool("DrawBtn", "SingleSelectBtn");
+            h.Run("tap " + Harness.P(1.5f, 0), "click Canvas/SideBtns/Btn1", "wait 0.3",
+                  "type Canvas/ContainersParent/SingleMemberContainer(Clone)/Content1/Input 7", "click Canvas/ContainersParent/SingleMemberContainer(Clone)/ReturnBtn", "wait 0.3");
+            Supports(h, 1, 0, 0);
+            Supports(h, 6, 6, 0);
+            Supports(h, 5, 3, 0);
+            h.Tool("AIBtn", "GeometricBtn2");
+            string[] bars = Text(G2 + "Content1/Label5").Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(6, bars.Distinct().Count());
+            h.NoErrors();
+        }
+
+        [Fact]
         public void GapsInBarAndVertexNumbersChangeNeitherTheBodiesNorTheForces()
         {
             string[] bodies = new string[2], w = new string[2];

@@ -544,10 +544,9 @@ namespace GraphMethods
             }
             //上述情况无匹配则进行一般化处理
             earthObject = new Geo_RigidObject(-1);
-            // New bar numbers continue after the current count. For example, 7 bars give added
-            // bars 8, 9 and so on. This needs the existing numbers to be 1..count so they do not
-            // clash.
-            int tempEleNo = elements.Count();
+            // New bar numbers continue after the largest. For example, bars up to 7 give added
+            // bars 8, 9 and so on, so they never clash with a drawn one.
+            int tempEleNo = elements.Max(e => e.no);
             foreach (var support in supports)
             {
                 if (support.freeD == 0)
