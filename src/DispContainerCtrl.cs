@@ -236,7 +236,7 @@ public class DispContainerCtrl : MonoBehaviour
 		// InfluenceInfo.
 		if (tab1Toggle.isOn) forceDir = 100;
 		//tab2的计算方式只设置一个解算内部转角的地方，其他均为求解杆件内力
-		var DisplacementResult = gameManager.infos.postMethod.calculateDisplacementByIntergrals(tab1Cbx[0].isOn, tab1Cbx[1].isOn, tab1Cbx[2].isOn, forceDir, gameManager.infos.getElementIndex(gameManager.drawMembers.findMember(elemNo)) + 1, scalePos,out result, out unitStructure);
+		var DisplacementResult = gameManager.infos.postMethod.calculateDisplacementByIntergrals(tab1Cbx[0].isOn, tab1Cbx[1].isOn, tab1Cbx[2].isOn, forceDir, gameManager.drawMembers.getMemberIndex(elemNo) + 1, scalePos,out result, out unitStructure);
 		//显示完位移结果后，强制启用tab2的第六个toggle
 		tab2Toggles[5].isOn = true;
 		//再提取弯矩图

@@ -572,7 +572,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             if (int.TryParse(tab3Inputs[0].text, out no) 
                 && gameManager.drawMembers.isContainsMemberNo(no) )    
             {
-                no = gameManager.infos.getElementIndex(gameManager.drawMembers.findMember(no)) + 1;
+                no = gameManager.drawMembers.getMemberIndex(no) + 1;
                 if (infos.isSupport == true)
                 {
                     float force = (float)gameManager.infos.postMethod.getInfluencialSupportForce(infos.forceDirection, no, temp);
@@ -609,7 +609,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             if (int.TryParse(tab3Inputs[0].text, out no) 
                 && gameManager.drawMembers.isContainsMemberNo(no))
             {
-                no = gameManager.infos.getElementIndex(gameManager.drawMembers.findMember(no)) + 1;
+                no = gameManager.drawMembers.getMemberIndex(no) + 1;
                 if (infos.isSupport == true)
                 {
                     float inf = (float)gameManager.infos.postMethod.getInfluencialSupportForce(infos.forceDirection, no, force);
