@@ -267,6 +267,31 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>Beam A-B-C rigid through B, strut D-B hinged at B and drawn first: B is made of a hinge
+        /// joint (listed first) and the beam's rigid joint, and BC starts at B. r11 = 3i + 3i = 1.5.</summary>
+        [Fact]
+        public void RigidJointWhoseFirstListedEndIsAHingedStrutTurnsTheBeamEndsAtTheJoint()
+        {
+            Harness h = new Harness();
+            h.Draw(4, -4, 4, 0);                                                  // strut D→B
+            h.Draw(0, 0, 4, 0);
+            h.Draw(4, 0, 8, 0);
+            h.Tool("DrawBtn", "SingleSelectBtn");                                 // the strut hinged at B
+            h.Run("tap " + Harness.P(4, -2), "click Canvas/SideBtns/Btn1", "wait 0.3", "click " + SM + "Tabs/Tab1", "wait 0.3",
+                  "pick " + SM + "Content1/Poplist2 0", "wait 0.2", "click " + SM + "ReturnBtn", "wait 0.3");
+            h.Tool("SupportBtn", "SupportBtn1");
+            h.Run("tap " + Harness.P(0, 0), "tap " + Harness.P(4, -4));
+            h.Tool("SupportBtn", "SupportBtn6");
+            h.Run("tap " + Harness.P(8, 0));
+            Load(h, 2, SM, 6, 0, "1");                                            // q = 1 on BC
+            h.Tool("CalculateBtn", "MBtn");
+            List<double> matrix = Numbers(h.Show());
+            h.Tool("AIBtn", "DisplacementMethodBtn");
+            Assert.Contains(DMC + "Label1 = 1.50Z<size=30>1</size>-2.00=0\\n∴ Z<size=30>1</size>=1.33; ", h.Show());
+            Assert.Contains(matrix, v => Math.Abs(v - 0.75 * 4 / 3.0) < 0.006);  // M at B = 3i·Z1 = qL²/16
+            h.NoErrors();
+        }
+
         [Fact]
         public void NoUnknownsAndATemperatureLoadWithOthersCloseWithTheCodesMessage()
         {

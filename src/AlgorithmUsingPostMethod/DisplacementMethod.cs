@@ -476,7 +476,7 @@ namespace AlgorithmUsingPostMethod
                 //关联刚性节点
                 case 3:
                     int multiselei = currentRestrict.dmJoNos[0];
-                    int usefulPostSeijo = joints[multiselei].postJoNos[0];
+                    int usefulPostSeijo = getRigidPostJoIndex(joints[multiselei]);
                     foreach (var EleNo in currentRestrict.containedEles)
                     {
                         if (dmStruc.elements[EleNo].i == usefulPostSeijo)
