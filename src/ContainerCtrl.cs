@@ -19,11 +19,12 @@ public class ContainerCtrl : MonoBehaviour
 			// A container that is already open is destroyed, so lastContainer always refers to the
 			// newest one.
 			Destroy(lastContainer);
+		} else {
+			//沒有其他選單存在時才儲存用戶之前的操作模式
+			lastResponseMode = gameManager.responseMode;
 		}
 		//目前啓用的選單保存
 		lastContainer = gameObject;
-		//每次啓用時就儲存用戶之前的操作模式
-		lastResponseMode = gameManager.responseMode;
 		gameManager.responseMode = InterfaceClass.ResponseMode.Observe;
 		//檢查返回按键的事件
 		returnBtn = transform.Find("ReturnBtn").GetComponent<Button>();

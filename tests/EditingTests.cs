@@ -99,6 +99,15 @@ namespace Tests
         }
 
         [Fact]
+        public void APanelOpenedOverAnotherGivesBackTheToolInUseBeforeBoth()
+        {
+            Harness h = Edit(0, 0);
+            h.Run("click Canvas/SideBtns/Btn1", "wait 0.3", "click " + VP + "ReturnBtn", "wait 0.3");
+            Assert.Equal(InterfaceClass.ResponseMode.SingleSelect, Gm.responseMode);
+            h.NoErrors();
+        }
+
+        [Fact]
         public void MultiPanelShiftsAndSetsTypeSupportLoadAndMemberProperties()
         {
             Harness h = EditAB();
