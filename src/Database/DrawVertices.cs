@@ -281,9 +281,8 @@ namespace Database
                 // record.
                 case "部分自由端":
                     vertex.setMemberLink(record);
-                    // This calls the vertex directly, so screenVertexLoads is not run for this
-                    // case.
-                    vertex.setVertexType();
+                    // The kind is derived from the links, then loads it cannot carry are dropped.
+                    setVertexType(vertex);
                     break;
                 case "自由端":
                     setVertexType(vertex, VertexType.FreeEnd);
@@ -471,9 +470,9 @@ namespace Database
                     break;
                 // 这里很关键, 暂时考虑设置自由端不能显示节点荷载
                 case VertexType.FreeEnd:
-                    // removeLoad(vertex) removes one load only, the last on the joint, so the next
-                    // two calls remove any rotation or settlement still there.
-                    this.removeLoad(vertex);
+                    // clearVertexLoads removes every load on the joint; the next two calls then
+                    // find nothing left to remove.
+                    this.clearVertexLoads(vertex);
                     this.removeLoad(vertex, VertexLoadType.SupportAngle);
                     this.removeLoad(vertex, VertexLoadType.SupportDisp);
                     break;
