@@ -188,7 +188,7 @@ namespace Tests
                 h.Tool("CalculateBtn", b);
                 Assert.Equal(PostMethod.StructureMode.Truss, Gm.infos.postMethod.structureMode);
             }
-            Assert.Equal(new[] { 5f, -7.07f }, Values().Select(v => (float)Math.Round(v, 2)));
+            Assert.Equal(new[] { 5f, -7.07f, -7.07f }, Values().Select(v => (float)Math.Round(v, 2)));
             h.Tool("LoadBtn", "LoadBtn1");                                          // C made a rigid joint
             h.Run("tap " + Harness.P(2, 2), "wait 0.3", "click " + Vp + "Tabs/Tab1", "wait 0.3", "pick " + Vp + "Content1/Poplist 0", "click " + Vp + "ReturnBtn", "wait 0.3");
             h.Tool("CalculateBtn", "NBtn");

@@ -365,8 +365,8 @@ namespace Database
             MemberForces.type = CalculationType.N;
             double max = 0.0;
             double min = 0.0;
-            // previousValue is declared outside the member loop. A value equal to the last
-            // labelled one is not labelled again, even when that label was on an earlier member.
+            // previousValue is declared outside the member loop and reset for each member. A value
+            // equal to the last labelled one on the same member is not labelled again.
             double previousValue = 0.0;
 
             for (int i = 0; i < gameManager.drawMembers.numMember; i++)
@@ -375,6 +375,7 @@ namespace Database
                 forces[i] = new MemberForce(member);
 
                 double[,] axis = this.postMethod.getInternalAxialForceForStep(i + 1);
+                previousValue = 0.0;
 
                 GameObject labelObj = null;
                 ForceLabel label = null;
@@ -425,6 +426,7 @@ namespace Database
                 forces[i] = new MemberForce(member);
 
                 double[,] axis = this.postMethod.getInternalShearForStep(i + 1);
+                previousValue = 0.0;
 
                 GameObject labelObj = null;
                 ForceLabel label = null;
