@@ -275,7 +275,7 @@ public class DynamicsContainerCtrl : MonoBehaviour {
 
         if (isNullMember) {
             smallWindowCtrl.setLabel(SmallWindowState.Alert, "没有杆件，无法进入动力学模式");
-        } else {
+        } else if (line != null) {
             // The line is emptied and drawn once before it is destroyed, so the last frame's
             // shapes do not stay on screen.
             line.Resize(0);

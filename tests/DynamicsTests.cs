@@ -52,7 +52,8 @@ namespace Tests
             Harness h = Cantilever(true);
             h.Run("click " + D + "Tabs/Tab2", "wait 0.3");
             Assert.InRange(Numbers(D + "Content2/Label3")[0], 3.516 / 4 - 0.006, 3.516 / 4 + 0.006);
-            h.Run("click " + D + "ReturnBtn", "wait 0.3");
+            h.Run("click " + D + "Tabs/Tab3", "click " + D + "ReturnBtn", "wait 0.3");   // closed from tab 3
+            h.NoErrors();
             h.Tool("DrawBtn", "DrawLineBtn");
             h.Draw(2, 0, 4, 0);
             h.Tool("AIBtn", "DynamicsBtn");
