@@ -569,11 +569,9 @@ public class GeometricContainer2Ctrl : MonoBehaviour {
 				value = target;
 				return true;
 			}
-			// When the child is found deeper, this returns false, so the loop goes on and a later
-			// sibling may overwrite value.
+			// When the child is found deeper, the parent set there is kept and the search ends.
 			if (findObjParentHelper(obj, child, ref value)) {
-				value = target;
-				return false;
+				return true;
 			}
 		}
 
