@@ -222,6 +222,27 @@ namespace Tests
             h.NoErrors();
         }
 
+        [Fact]
+        public void ParallelLinksDoNotJoinBodiesByTheTwoOrThreeBodyRule()
+        {
+            // A rigid beam on three Y links: the links meet at infinity, in line with each other.
+            Harness h = new Harness();
+            Bars(h, 1, 0, 3, 0, 3, 0, 5, 0);
+            Supports(h, 6, 1, 0, 3, 0, 5, 0);
+            h.Tool("AIBtn", "GeometricBtn2");
+            Assert.Equal(new[] { "两刚片规则", "大地刚片", "(1) (2) " }, new[] { Text(G2 + "Content1/Label1"), Text(G2 + "Content1/Label5"), Text(G2 + "Content1/Label6") });
+            // Two pinned columns tied by two level links: the feet's hinges lie on the links' line.
+            h = new Harness();
+            Bars(h, 0, 0, 0, 1, 0, 1, 0, 2, 6, 0, 6, 1, 6, 1, 6, 2);
+            Hinged(h);
+            Bars(h, 0, 1, 6, 1, 0, 2, 6, 2);
+            Supports(h, 1, 0, 0, 6, 0);
+            h.Tool("AIBtn", "GeometricBtn2");
+            Assert.Equal(new[] { "三刚片规则", "大地刚片", "(1) (2) ", "(3) (4) " },
+                         new[] { Text(G2 + "Content1/Label1"), Text(G2 + "Content1/Label5"), Text(G2 + "Content1/Label6"), Text(G2 + "Content1/Label7") });
+            h.NoErrors();
+        }
+
         // ---- SectionMethodBtn: searchSingleRod and makeSolveEquations ----
 
         private static Harness Triangle()

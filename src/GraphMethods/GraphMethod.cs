@@ -804,8 +804,10 @@ namespace GraphMethods
                     
                 }
                 ele.tag = false;
-                operationObjs.Remove(tempObj);
-                operationEles.Add(ele);
+                if (operationObjs.Remove(tempObj))
+                {
+                    operationEles.Add(ele);
+                }
             } 
             clearAllElmentsTagInOp();
             //尝试合并刚片情形
@@ -894,9 +896,8 @@ namespace GraphMethods
                             }
                         }
                         opEle1.tag = false;
-                        if (!hasRemoveEleObject)
+                        if (!hasRemoveEleObject && operationObjs.Remove(ops1))
                         {
-                            operationObjs.Remove(ops1);
                             operationEles.Add(opEle1);
                         }
                     }
@@ -987,17 +988,14 @@ namespace GraphMethods
                                 }
                             //恢复状态---再次使用三刚片规则
                             opEle3.tag = false;
-                            operationObjs.Remove(ops3);
-                            operationEles.Add(opEle3);
+                            if (operationObjs.Remove(ops3)) operationEles.Add(opEle3);
                         }
                         opEle2.tag = false;
-                        operationObjs.Remove(ops2);
-                        operationEles.Add(opEle2);
+                        if (operationObjs.Remove(ops2)) operationEles.Add(opEle2);
                         opEle2 = tempQueue2.Dequeue();
                     }
                     opEle.tag = false;
-                    operationObjs.Remove(ops1);
-                    operationEles.Add(opEle);
+                    if (operationObjs.Remove(ops1)) operationEles.Add(opEle);
                     opEle = tempQueue.Dequeue();
                 }
               
@@ -1062,8 +1060,7 @@ namespace GraphMethods
                             
                         }
                         opEle.tag = false;
-                        operationObjs.Remove(newOpObj);
-                        operationEles.Add(opEle);
+                        if (operationObjs.Remove(newOpObj)) operationEles.Add(opEle);
                      }
                      antiRestoreHingeObjs(tempEles, tempObjs);
                 }
@@ -1381,7 +1378,7 @@ namespace GraphMethods
                 {
                     foreach (var rgo2 in tempQueue )
                     {
-                        if (!operationObjs.Contains(rgo2))
+                        if (!operationObjs.Contains(rgo1) || !operationObjs.Contains(rgo2))
                         {
                             continue;
                         }
@@ -1448,7 +1445,7 @@ namespace GraphMethods
                                             mergedObj.containedEles.Add(opEle);
                                         }
                                     }
-
+                                    break;
                                 }
                                 else
                                 {
@@ -1588,7 +1585,7 @@ namespace GraphMethods
                 {
                     if (jo3.mark)
                     {
-                        if (isEqual(tanofAngle(jo2.x, jo2.y), tanofAngle(jo1.x, jo1.y)))
+                        if (isEqual(tanofAngle(jo2.x - jo1.x, jo2.y - jo1.y), tanofAngle(jo3.x, jo3.y)))
                         {
                             return true;
                         }
@@ -1611,7 +1608,7 @@ namespace GraphMethods
         public static Geo_Joint  virtualHinge(Geo_Element ele1, Geo_Element ele2)
         {
             // A -8 number marks parallel bars on the same line. x then holds the slope and y the
-            // intercept, or for a vertical line x and 0. Plain parallel bars give mark true and
+            // intercept, or for a vertical line x and -10000. Plain parallel bars give mark true and
             // the direction vector of ele1.
             int number = 0;
             double tan1 = tanofAngle(ele1.startJ.x - ele1.endJ.x, ele1.startJ.y - ele1.endJ.y);
@@ -1653,9 +1650,12 @@ namespace GraphMethods
                 }
                 else
                 {
-                    c2 = ele2.startJ.y - tan2 * ele2.startJ.x;
-                    x = ele1.startJ.x;
-                    y = tan2 * x + c2;
+                    if (isEqual(ele2.startJ.x, ele1.startJ.x))
+                    {
+                        number = -8;
+                        x = ele1.startJ.x;
+                        y = -10000;
+                    }
                 }
                 
                
