@@ -60,6 +60,25 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>Undo keeps ten records: a support's edit pair (two records) that reaches the front
+        /// while the oldest are dropped goes as a whole, so undoing everything stops cleanly before it.</summary>
+        [Fact]
+        public void UndoPastTheTenRecordLimitStopsBeforeADroppedSupportPair()
+        {
+            Harness h = new Harness();
+            Pay();
+            h.Draw(-5, 0, -4, 0);
+            h.Tool("SupportBtn", "SupportBtn2");
+            h.Run("tap " + Harness.P(-5, 0));
+            h.Tool("DrawBtn", "DrawLineBtn");
+            for (int i = 1; i < 10; i++) h.Draw(-5 + i, 0, -4 + i, 0);   // 1 + 2 + 9 records
+            for (int i = 0; i < 10; i++) h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Equal(1, Gm.drawMembers.numMember);
+            Assert.Equal(SupportType.ClampedSupport, A.supportType);
+            Assert.Contains("无可撤销步骤", h.Show());
+            h.NoErrors();
+        }
+
         private const string VP = "Canvas/ContainersParent/SingleVertexContainer(Clone)/";
         private const string MP = "Canvas/ContainersParent/SingleMemberContainer(Clone)/";
         private static DrawVertex A { get { return Gm.drawVertices.vertices.First(v => v.ToString() == "A"); } }

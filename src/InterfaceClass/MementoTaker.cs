@@ -172,7 +172,7 @@ namespace InterfaceClass
             // past maxMementoStep.
             if (cout == SettingParas.maxMementoStep)
             {
-                mementoList.RemoveAt(0);
+                removeOldestStep();
             }
             if (linkRecord != null)
             {
@@ -193,7 +193,7 @@ namespace InterfaceClass
             }
             if (cout == SettingParas.maxMementoStep)
             {
-                mementoList.RemoveAt(0);
+                removeOldestStep();
             }
             mementoList.Add(m);
             currentStep = cout;
@@ -210,7 +210,7 @@ namespace InterfaceClass
             }
             if (cout == SettingParas.maxMementoStep)
             {
-                mementoList.RemoveAt(0);
+                removeOldestStep();
             }
             mementoList.Add(m);
             currentStep = cout;
@@ -227,12 +227,22 @@ namespace InterfaceClass
             }
             if (cout == SettingParas.maxMementoStep)
             {
-                mementoList.RemoveAt(0);
+                removeOldestStep();
             }
             mementoList.Add(m);
             currentStep = cout;
             SideBtnsCtrl.sideCtrl.setSideBtnImageWhenUndo();
 
+        }
+
+        private void removeOldestStep()
+        {
+            MementoType t = mementoList[0].type;
+            mementoList.RemoveAt(0);
+            if ((t == MementoType.ModifyMember || t == MementoType.ModifyVertex || t == MementoType.ModifyVertexLoad || t == MementoType.ModifyMemberLoad) && cout > 0)
+            {
+                mementoList.RemoveAt(0);
+            }
         }
 
         public void removeLastMemento()
