@@ -79,7 +79,7 @@ namespace InterfaceClass
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
 
-				for (int i = 0, len = strs.Length; i < len; i++) {
+				for (int i = 0, len = (strs == null ? 0 : strs.Length); i < len; i++) {
 					doc.Load (strs [i]);
 					XmlNode node = doc.SelectSingleNode ("SaveFile");
 
