@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Database;
 
@@ -786,11 +787,11 @@ namespace InterfaceClass
             {
                 if (i == paras.Length - 1)
                 {
-                    str += paras[i];
+                    str += paras[i].ToString(CultureInfo.InvariantCulture);
                 }
                 else 
                 {
-                    str += paras[i] + ",";
+                    str += paras[i].ToString(CultureInfo.InvariantCulture) + ",";
                 }
             }
             return str;
@@ -813,9 +814,9 @@ namespace InterfaceClass
             float[] floats = new float[strs.Length];
             for (int i = 0; i < floats.Length; i++)
             {
-                // float.Parse is culture-dependent, so a comma decimal separator would break the
-                // split.
-                floats[i] = float.Parse(strs[i]);
+                // Parsed with the invariant culture to match createXmlStr, so the decimal
+                // separator is always a dot.
+                floats[i] = float.Parse(strs[i], CultureInfo.InvariantCulture);
             }
             return floats;
         }
