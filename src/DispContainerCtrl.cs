@@ -380,7 +380,7 @@ public class DispContainerCtrl : MonoBehaviour
 			}
 			// The flag stops tab1BarChanged from writing the value back into this input while the
 			// user is typing.
-			inputChange = true;
+			inputChange = tab1Bar.value != val;
 			tab1Bar.value = val;
 			scalePos = val;
 		}

@@ -343,7 +343,7 @@ public class DynamicsContainerCtrl : MonoBehaviour {
             } else if (value > 1) {
                 value = 1f;
             }
-            isInputChange = true;
+            isInputChange = tab1Bar.value != value;
             tab1Bar.value = value;
 
             isContainsBall= isContainsMassBall(tab1Inputs[0].text, tab1Inputs[1].text);

@@ -699,7 +699,7 @@ public class FMContainerCtrl : MonoBehaviour
                 data = 1f;
             }
 
-            inputChange = true;
+            inputChange = tab1Bar.value != data;
             tab1Bar.value = data;
         }
     }

@@ -446,7 +446,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             {
                 pos = 1;
             }
-            this.isInputChange = true;
+            this.isInputChange = tab1Bar.value != pos;
             tab1Bar.value = pos;
 
             InfluenceInfo temp = gameManager.infos.influenceInfo;
@@ -563,7 +563,7 @@ public class InfluenceContainerCtrl : MonoBehaviour {
             {
                 scale = 1;
             }
-            this.isInputChange = true;
+            this.isInputChange = this.tab3Bar.value != scale;
             this.tab3Bar.value = scale;
 
             double temp = scale;

@@ -96,7 +96,9 @@ public class InternalForceContainerCtrl : MonoBehaviour {
             {
                 value = 1;
             }
-            this.inputChange = true;
+            // The bar raises no event when its value stays the same; the flag is set only when
+            // an event will come and schedule its reset.
+            this.inputChange = this.tab1Bar.value != value;
             this.tab1Bar.value = value;
             this.showInternalForces(value);
         }
@@ -128,7 +130,7 @@ public class InternalForceContainerCtrl : MonoBehaviour {
             {
                 value = 1;
             }
-            this.inputChange = true;
+            this.inputChange = this.tab2Bar.value != value;
             this.tab2Bar.value = value;
             this.showDisps(value);
         }

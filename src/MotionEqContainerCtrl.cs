@@ -341,7 +341,7 @@ public class MotionEqContainerCtrl : MonoBehaviour {
             else if (indx > 1) indx = 1;
             // inputChange makes the bar's change handler skip writing back into this field, which
             // would otherwise feed the value back into the same input while the user is typing.
-            inputChange = true;
+            inputChange = tab1Bar.value != indx;
             tab1Bar.value = indx;
         }
     }

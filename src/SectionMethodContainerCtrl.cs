@@ -406,7 +406,7 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
         if(float.TryParse(valueStr, out v)){
             if(v <0){v = 0;}
             else if(v>1) {v = 1;}
-            isInputChange=true;
+            isInputChange = tab1Bar.value != v;
             tab1Bar.value = v;
             currentSection.setScalePos(v);
         }else{
