@@ -81,10 +81,10 @@ public class LetterSpacing : BaseMeshEffect
         int index6 = lineStart * 6 + 5;
 
         // Stops once the stream runs out, for example at the end of text whose characters emit no
-        // quads, and the shifted vertices are then never written back.
+        // quads; the vertices shifted so far are still written back.
         if (index4 > verts.Count - 1)
         {
-          return;
+          break;
         }
         UIVertex vert1 = verts[index];
         UIVertex vert2 = verts[index2];
