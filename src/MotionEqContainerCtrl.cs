@@ -237,13 +237,16 @@ public class MotionEqContainerCtrl : MonoBehaviour {
     /// <returns></returns>
     bool addShowInfo(FreeDegree currentDegree) {
         // A member can hold several lumped masses at different positions but only one rigid-bar
-        // entry; a new position adds a drawing entry, while a reused position or a rigid bar is
-        // only allowed if isContainsCurrentDegree finds no clash.
+        // entry; any degree is only allowed if isContainsCurrentDegree finds no clash, and a new
+        // position also adds a drawing entry.
         foreach (ShowLineInfo info in showInfos) {
             if (info.elemNo == currentDegree.elemNo) {
                 if (currentDegree.indx == 1) {
                     float currentPos = (float)currentDegree.otherParas[0];
                     if (!MathTools.isEqual(currentPos, info.scalePos)) {
+                        if (!isContainsCurrentDegree(currentDegree)) {
+                            return false;
+                        }
                         ShowLineInfo currentInfo = new ShowLineInfo(1, currentDegree.elemNo, currentPos);
                         showInfos.Add(currentInfo);
                         return true;

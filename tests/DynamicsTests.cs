@@ -93,13 +93,14 @@ namespace Tests
             h.NoErrors();
         }
 
-        /// <summary>Two masses, 1 at L/4 and 2 at L/2: each printed mode x satisfies (K − ω²M)·x = 0.</summary>
+        /// <summary>Two masses, 1 at L/4 and 2 at L/2 (a third at L/2 refused): each printed mode x satisfies (K − ω²M)·x = 0.</summary>
         [Fact]
         public void PrintedModesSolveKMinusOmegaSquaredM()
         {
             Harness h = Beam();
             AddMass(h, "1", "0.25");
             AddMass(h, "2", "0.5");
+            AddMass(h, "3", "0.5");                                                  // the same place again is refused
             h.Run("click " + Q + "Tabs/Tab2", "wait 0.3");
             double[] w = Numbers(Q + "Content2/Label1"), m = Numbers(Q + "Content2/Label2");
             h.Run("click " + Q + "Content2/Checkbox3");
