@@ -366,7 +366,7 @@ public class MultiContainerCtrl : MonoBehaviour
         // An entered value equal to MathTools.infinite ticks the rigid toggle. That toggle's
         // handler then overwrites EA for all members.
         if (MathTools.isinfinite(EA)) tab2Toggles[0].isOn = true;
-        else tab2Toggles[0].isOn = false;
+        else tab2Toggles[0].SetIsOnWithoutNotify(false);
         foreach (var member in members)
         {
             member.EA = EA;
@@ -386,7 +386,7 @@ public class MultiContainerCtrl : MonoBehaviour
         }
         else return;
         if (MathTools.isinfinite(EI)) tab2Toggles[1].isOn = true;
-        else tab2Toggles[1].isOn = false;
+        else tab2Toggles[1].SetIsOnWithoutNotify(false);
         foreach (var member in members)
         {
             member.EI = EI;

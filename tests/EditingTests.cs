@@ -127,6 +127,10 @@ namespace Tests
             Type(h, XP + "Content2/Input", "200", "300");
             Near(new Vector2(200, 300), new Vector2(M(1).EA, M(1).EI));
             Assert.Equal(1, M(2).EI, 1e-5f);
+            h.Run("toggle " + XP + "Content2/Toggle2", "wait 0.2");                   // EI = ∞, then a typed EI clears it
+            Type(h, XP + "Content2/Input", "200", "400");
+            Assert.Equal(400, M(1).EI, 1e-5f);
+            Assert.Equal("400", Harness.Get<UnityEngine.UI.InputField>(XP + "Content2/Input2").text);
             h.NoErrors();
         }
 

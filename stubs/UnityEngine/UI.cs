@@ -151,6 +151,7 @@ namespace UnityEngine.UI
         }
 
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
+        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
         private void OnEnable() { m_Group?.RegisterToggle(this); }
         private void OnDisable() { m_Group?.UnregisterToggle(this); }
