@@ -354,9 +354,10 @@ public class SectionMethodContainerCtrl : MonoBehaviour {
             if(match != null){
                 tab1Lbs[0].text = "距离左端"+match.startVertex;
                 whenElemNoChange(n);
-                currentSection.solveElemNo = n;
+                currentSection.solveElemNo = sectionArray.Count==0 ? 0 : n;
                 tab1Inputs2Changed(tab1Inputs[1].text);
-                tab1ListChanged(0);
+                if(sectionArray.Count>0)
+                    tab1ListChanged(0);
             }else{
                 smallWindowCtrl.setLabel(SmallWindowState.Alert, "输入数据有误，请修改");
                 currentSection.solveElemNo = 0;

@@ -359,6 +359,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ABarNoCutReachesShowsNoneAndNoCut()
+        {
+            Harness h = Pratt(4, false, true);                             // BC lies in no cut of the three-hinged truss
+            h.Tool("AIBtn", "SectionMethodBtn");
+            h.Run("type " + SM + "Content1/Input1 2", "wait 0.1");
+            Assert.Equal("无", Text(SM + "Content1/Label2"));
+            h.NoErrors();
+        }
+
+        [Fact]
         public void ThreeLinkSupportsTakeTheMomentArmAcrossTheTwoParallelLinks()
         {
             // A(2,0) on a Y link, B(0,0) and C(0,2) on X links, 10 down at C.
