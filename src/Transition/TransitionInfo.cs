@@ -404,10 +404,12 @@ namespace Transition
             {
                 y += (float)postMethod.delta[startJoNum - 1, 0] * drawScale;
             }
-            // Adds the displacement of every SupportDisp load in the list to this point.
+            // Adds the displacement of every SupportDisp load at this element's start vertex to this point.
+            int startVertIndex = getVertexIndex(element.i);
             foreach (VertexLoad item in loads)
             {
-                if (item.loadType == VertexLoadType.SupportDisp)
+                if (item.loadType == VertexLoadType.SupportDisp && startVertIndex != -1
+                    && item.vertex == vInfos[startVertIndex].vertex)
                 {
                     x += item.paras[0] * drawScale;
                     y += item.paras[1] * drawScale;
