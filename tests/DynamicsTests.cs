@@ -52,7 +52,8 @@ namespace Tests
             Harness h = Cantilever(true);
             h.Run("click " + D + "Tabs/Tab2", "wait 0.3");
             Assert.InRange(Numbers(D + "Content2/Label3")[0], 3.516 / 4 - 0.006, 3.516 / 4 + 0.006);
-            h.Run("click " + D + "ReturnBtn", "wait 0.3");
+            h.Run("click " + D + "Tabs/Tab3", "click " + D + "ReturnBtn", "wait 0.3");   // closed from tab 3
+            h.NoErrors();
             h.Tool("DrawBtn", "DrawLineBtn");
             h.Draw(2, 0, 4, 0);
             h.Tool("AIBtn", "DynamicsBtn");
@@ -92,13 +93,14 @@ namespace Tests
             h.NoErrors();
         }
 
-        /// <summary>Two masses, 1 at L/4 and 2 at L/2: each printed mode x satisfies (K − ω²M)·x = 0.</summary>
+        /// <summary>Two masses, 1 at L/4 and 2 at L/2 (a third at L/2 refused): each printed mode x satisfies (K − ω²M)·x = 0.</summary>
         [Fact]
         public void PrintedModesSolveKMinusOmegaSquaredM()
         {
             Harness h = Beam();
             AddMass(h, "1", "0.25");
             AddMass(h, "2", "0.5");
+            AddMass(h, "3", "0.5");                                                  // the same place again is refused
             h.Run("click " + Q + "Tabs/Tab2", "wait 0.3");
             double[] w = Numbers(Q + "Content2/Label1"), m = Numbers(Q + "Content2/Label2");
             h.Run("click " + Q + "Content2/Checkbox3");
