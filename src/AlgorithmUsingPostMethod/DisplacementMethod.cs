@@ -475,11 +475,11 @@ namespace AlgorithmUsingPostMethod
             {
                 //关联刚性节点
                 case 3:
-                    int multiselei = currentRestrict.dmJoNos[0];
-                    int usefulPostSeijo = getRigidPostJoIndex(joints[multiselei]);
+                    int dmJoIndex = currentRestrict.dmJoNos[0];
+                    int rigidPostJoIndex = getRigidPostJoIndex(joints[dmJoIndex]);
                     foreach (var EleNo in currentRestrict.containedEles)
                     {
-                        if (dmStruc.elements[EleNo].i == usefulPostSeijo)
+                        if (dmStruc.elements[EleNo].i == rigidPostJoIndex)
                         {
                             ElemLoad load = new ElemLoad(EleNo + 1, 10, 0, -1);
                             loadTable.Add(load);
