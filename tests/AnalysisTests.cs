@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Geometric construction analysis (issue 9) and the section method (issue 10), run from the start.</summary>
+    /// <summary>Geometric construction analysis and the section method, run from the start.</summary>
     public class AnalysisTests
     {
         private const string G1 = "Canvas/ContainersParent/GeometricContainer1(Clone)/Content/";

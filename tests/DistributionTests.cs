@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Displacement method (issue 13) and moment distribution (issue 14).</summary>
+    /// <summary>Displacement method and moment distribution.</summary>
     public class DistributionTests
     {
         private const string SM = "Canvas/ContainersParent/SingleMemberContainer(Clone)/", SV = "Canvas/ContainersParent/SingleVertexContainer(Clone)/";
@@ -63,7 +63,7 @@ namespace Tests
 
         private static void Steps(Harness h, int n) { for (int i = 0; i < n; i++) h.Run("click " + MDMC + "Btn2"); }
 
-        // ---- moment distribution (issue 14) ----
+        // ---- moment distribution ----
 
         [Fact]
         public void TwoSpanBeamSharesBHalfAndHalfAndEndsAtQL2Over8()
@@ -220,7 +220,7 @@ namespace Tests
             Near(-1, -2, Fem(1, 0, new ElemLoad(1, 11, 0, 1)));                 // j turns by 1
         }
 
-        // ---- displacement method (issue 13) ----
+        // ---- displacement method ----
 
         [Fact]
         public void TwoSpanBeamHasOneRotationAtBAndTheSameResultWhenOpenedAgain()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Drawing and editing the model with touches (issue 5) and the UI's own plumbing (issue 17).</summary>
+    /// <summary>Drawing and editing the model with touches and the UI's own plumbing.</summary>
     public class DrawingTests
     {
         private static GameManager Gm { get { return GameManager.gameManager; } }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Dynamics (natural frequencies, mode shapes) and the equation of motion (issue 8).</summary>
+    /// <summary>Dynamics (natural frequencies, mode shapes) and the equation of motion.</summary>
     public class DynamicsTests
     {
         private const string D = "Canvas/ContainersParent/DynamicsContainer(Clone)/", Q = "Canvas/ContainersParent/MotionEqContainer(Clone)/";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The edit panels from side button 1, the load tools and the panels' refusals (issue 5, items 5 to 7).</summary>
+    /// <summary>The edit panels from side button 1, the load tools and the panels' refusals.</summary>
     public class EditingTests
     {
         private const string VP = "Canvas/ContainersParent/SingleVertexContainer(Clone)/";

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Displacement by the unit-load method (issue 11) and the force method step by step (issue 12).</summary>
+    /// <summary>Displacement by the unit-load method and the force method step by step.</summary>
     public class MethodTests
     {
         private const string VP = "Canvas/ContainersParent/SingleVertexContainer(Clone)/";

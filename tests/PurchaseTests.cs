@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Open/save/delete and undo/redo stay behind the purchase check (issue 16).</summary>
+    /// <summary>Open/save/delete and undo/redo stay behind the purchase check.</summary>
     public class PurchaseTests
     {
         private static GameManager Gm { get { return GameManager.gameManager; } }

@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Results N/V/M/S/R, the internal-force panel and the side buttons (issue 6), the
-    /// stiffness solve through its callers (issue 3), influence lines (issue 7).</summary>
+    /// <summary>Results N/V/M/S/R, the internal-force panel and the side buttons, the
+    /// stiffness solve through its callers and influence lines.</summary>
     public class ResultsTests
     {
         private static GameManager Gm { get { return GameManager.gameManager; } }
@@ -304,7 +304,7 @@ namespace Tests
 
         /// <summary>A(0,0)-B(2,0)-C(4,0), hinged at A, roller at C, 6 down at B; with a gap, a member drawn second
         /// from B and deleted, so the second beam member is (3). The influence value at its middle for M at its
-        /// quarter, the unit-load deflection there and the first frequency with a ball there (issue 20).</summary>
+        /// quarter, the unit-load deflection there and the first frequency with a ball there.</summary>
         private static string[] GapPanels(bool gap)
         {
             Harness h = new Harness();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Settings, the More menu and Help, from the start (issue 15).</summary>
+    /// <summary>Settings, the More menu and Help, from the start.</summary>
     public class SettingsTests
     {
         private const string S = "Canvas/ContainersParent/SettingsContainer(Clone)/";
