@@ -1698,7 +1698,8 @@ namespace GraphMethods
             temp.containedVes.AddRange(rgo2.containedVes);
             temp.interfaceVes.AddRange(rgo1.interfaceVes);
             temp.interfaceVes.AddRange(rgo2.interfaceVes);
-            // A real shared joint is not an interface of the merged body any more.
+            // Both bodies list the shared joint, so one copy is dropped. It stays an interface of
+            // the merged body, as a third body may hang on the same joint.
             if (intersectVertex != null)
             {
                 temp.containedVes.Remove(intersectVertex);
