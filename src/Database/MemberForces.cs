@@ -365,9 +365,6 @@ namespace Database
             MemberForces.type = CalculationType.N;
             double max = 0.0;
             double min = 0.0;
-            // previousValue is declared outside the member loop and reset for each member. A value
-            // equal to the last labelled one on the same member is not labelled again.
-            double previousValue = 0.0;
 
             for (int i = 0; i < gameManager.drawMembers.numMember; i++)
             {
@@ -375,7 +372,8 @@ namespace Database
                 forces[i] = new MemberForce(member);
 
                 double[,] axis = this.postMethod.getInternalAxialForceForStep(i + 1);
-                previousValue = 0.0;
+                // A value equal to the last labelled one on the same member is not labelled again.
+                double previousValue = 0.0;
 
                 GameObject labelObj = null;
                 ForceLabel label = null;
@@ -418,7 +416,6 @@ namespace Database
             MemberForces.type = CalculationType.V;
             double max = 0.0;
             double min = 0.0;
-            double previousValue = 0.0;
 
             for (int i = 0; i < gameManager.drawMembers.numMember; i++)
             {
@@ -426,7 +423,7 @@ namespace Database
                 forces[i] = new MemberForce(member);
 
                 double[,] axis = this.postMethod.getInternalShearForStep(i + 1);
-                previousValue = 0.0;
+                double previousValue = 0.0;
 
                 GameObject labelObj = null;
                 ForceLabel label = null;
