@@ -470,11 +470,7 @@ namespace Database
                     break;
                 // 这里很关键, 暂时考虑设置自由端不能显示节点荷载
                 case VertexType.FreeEnd:
-                    // clearVertexLoads removes every load on the joint; the next two calls then
-                    // find nothing left to remove.
                     this.clearVertexLoads(vertex);
-                    this.removeLoad(vertex, VertexLoadType.SupportAngle);
-                    this.removeLoad(vertex, VertexLoadType.SupportDisp);
                     break;
             }
 
