@@ -239,7 +239,8 @@ namespace InterfaceClass
         {
             MementoType t = mementoList[0].type;
             mementoList.RemoveAt(0);
-            if ((t == MementoType.ModifyMember || t == MementoType.ModifyVertex || t == MementoType.ModifyVertexLoad || t == MementoType.ModifyMemberLoad) && cout > 0)
+            // A modify step takes two entries, before and after, so its pair goes with it.
+            if (t == MementoType.ModifyMember || t == MementoType.ModifyVertex || t == MementoType.ModifyVertexLoad || t == MementoType.ModifyMemberLoad)
             {
                 mementoList.RemoveAt(0);
             }
