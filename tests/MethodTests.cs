@@ -152,6 +152,21 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>The propped cantilever drawn as A-B and B-C, C's restraint removed: in X1's state the shear is 1 on both, and each member gets its label.</summary>
+        [Fact]
+        public void FmEachMemberLabelsItsShearEvenWhenEqualToTheLast()
+        {
+            Harness h = new Harness();
+            h.Draw(0, 0, 2, 0);
+            h.Draw(2, 0, 4, 0);
+            Support(h, 2, 0, 0);
+            Support(h, 6, 4, 0);
+            Fm(h, "type F/Content1/Vertex/Input1 C", "click F/Content1/Button", "wait 0.2");
+            h.Run("click " + FP + "Content2/Table/Checkbox0", "wait 0.3", "click " + FP + "Content2/Checkbox2", "wait 0.3");
+            Assert.Equal(2, h.Show().Split('\n').Count(l => Regex.IsMatch(l, @"^Canvas/LabelParent/Label\(Clone\) = -?1\.00$")));
+            h.NoErrors();
+        }
+
         [Fact]
         public void FmClampedBeamTwoRestraintsRemovedAtOneEnd()
         {

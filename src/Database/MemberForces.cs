@@ -802,7 +802,6 @@ namespace Database
             MemberForces.type = CalculationType.V;
             double max = 1.0;
             double min = 0.0;
-            double previousValue = 0.0;
 
             for (int i = 0; i < gameManager.drawMembers.numMember; i++)
             {
@@ -815,6 +814,7 @@ namespace Database
                 forces[i] = new MemberForce(member);
 
                 double[,] axis = this.postMethod.getInternalShearForStep(no);
+                double previousValue = 0.0;
 
                 GameObject labelObj = null;
                 ForceLabel label = null;
@@ -850,7 +850,6 @@ namespace Database
             MemberForces.type = CalculationType.N;
             double max = 1.0;
             double min = 0.0;
-            double previousValue = 0.0;
 
             for (int i = 0; i < gameManager.drawMembers.numMember; i++)
             {
@@ -863,6 +862,7 @@ namespace Database
                 forces[i] = new MemberForce(member);
 
                 double[,] axis = this.postMethod.getInternalAxialForceForStep(no);
+                double previousValue = 0.0;
 
                 GameObject labelObj = null;
                 ForceLabel label = null;
