@@ -91,6 +91,21 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>Temperatures 10 and 20 on a cantilever of length 2 (α 1): a unit pull at the tip moves it α·t0·l = 15·2,
+        /// with the moment term or without it.</summary>
+        [Fact]
+        public void DispAxialTermOfATemperatureLoadWithOrWithoutTheMomentTerm()
+        {
+            Harness h = Cantilever(2);
+            h.Tool("LoadBtn", "LoadBtn4");
+            h.Run("tap " + Harness.P(1, 0), "wait 0.3", "type " + MP + "Content3/Input1 10", "type " + MP + "Content3/Input2 20", "click " + MP + "ReturnBtn", "wait 0.3");
+            Assert.Equal(30, Disp(h, "type D/Content1/Input2 1", "type D/Content1/Input3 0", "click D/Content1/Checkbox2"), 2);
+            h.Run("click " + DP + "Tabs/Tab1", "wait 0.3");
+            Assert.Equal(30, Disp(h, "click D/Content1/Checkbox1"), 2);
+            Assert.Equal("∑∫Nαt", Text(DP + "Content2/Label1"));
+            h.NoErrors();
+        }
+
         [Fact]
         public void DispSimplySupportedMidSpanDeflection()
         {

@@ -71,6 +71,7 @@ namespace AlgorithmUsingPostMethod
             this.numGlbDOF = numGlbDOF;
             this.joints = new Joint[numJoint];
             this.elements = new Element[numElement];
+            structureMode = StructureMode.RigidRrame;
             this.counter = new int[numGlbDOF];
         }
 
@@ -84,8 +85,8 @@ namespace AlgorithmUsingPostMethod
             this.joints = joints;
             this.elements = eles;
             structureMode = StructureMode.RigidRrame;
-            // counter is created only here and in the sizing constructor. Structures built with
-            // the other constructors keep it null, so judgeTruss would fail on them.
+            // counter is created only here, in the sizing constructor and in the copy constructor.
+            // Structures built with the empty constructor keep it null, so judgeTruss would fail on them.
             this.counter = new int[numGlbDOF];
             if (joloads != null)
             {
@@ -107,8 +108,8 @@ namespace AlgorithmUsingPostMethod
 
         /// <summary>
         /// Takes its data from a deep copy, so later edits to joints or element P vectors do not
-        /// reach oldStruc. Only the arrays are carried over: structureMode falls back to its
-        /// default, and delta and globalP stay null.
+        /// reach oldStruc. The arrays and structureMode are carried over, counter starts anew, and
+        /// delta and globalP stay null.
         /// </summary>
         public PostMethod(PostMethod oldStruc)
         {
@@ -118,6 +119,8 @@ namespace AlgorithmUsingPostMethod
             this.elements = post.elements;
             this.jointLoads = post.jointLoads;
             this.eleLoads = post.eleLoads;
+            structureMode = post.structureMode;
+            this.counter = new int[numGlbDOF];
         }
 
         public int numJoint { get { return this.joints.Length; }
@@ -1519,7 +1522,7 @@ namespace AlgorithmUsingPostMethod
                     if (isAxialForce)
                     {
                         double temp = getDisplacementIntergral(4, e.elemNo, steps, unitStructure);
-                        resultArray[e.elemNo - 1].data[size + 1] = temp;
+                        resultArray[e.elemNo - 1].data[isMomentForce ? size + 1 : size] = temp;
                         resultValue += temp;
                     }
                 }
