@@ -981,6 +981,9 @@ public class FMContainerCtrl : MonoBehaviour
                         3
                     };
                     fmShow.addVLinkInfo(v_vertexInfo1, currentVertex);
+                    freshVertexList();
+                    output--;
+                    setTab1Components();
                     return;
                 }
 
@@ -1102,6 +1105,7 @@ public class FMContainerCtrl : MonoBehaviour
         else
         {
             tab1Lists[1].captionText.text = String.Empty;
+            currentVertex = null;
         }
     }
 
@@ -1128,6 +1132,7 @@ public class FMContainerCtrl : MonoBehaviour
         else
         {
             tab1Lists[0].captionText.text = string.Empty;
+            currentMember = null;
         }
     }
 

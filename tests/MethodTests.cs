@@ -195,6 +195,24 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>Two spans of 2 on rollers at B and C, pinned at A, 16 at the first span's middle: the moment released
+        /// at B's support is M_B = 3PL/32 = 3, and it uses up the one redundant restraint.</summary>
+        [Fact]
+        public void FmMomentReleasedAtAHingedSupportJoint()
+        {
+            Harness h = new Harness();
+            h.Draw(0, 0, 2, 0);
+            h.Draw(2, 0, 4, 0);
+            Support(h, 1, 0, 0);
+            Support(h, 6, 2, 0, 4, 0);
+            Force(h, MP, 1, 0, "16");
+            h.Tool("AIBtn", "ForceMethodBtn");
+            h.Run("type " + FP + "Content1/Vertex/Input1 B", "pick " + FP + "Content1/Vertex/Poplist 1", "click " + FP + "Content1/Button", "wait 0.2");
+            Assert.Equal("0", Text(FP + "Content1/Label1"));
+            Assert.Equal(new[] { -3.0 }, Fm(h));
+            h.NoErrors();
+        }
+
         /// <summary>L-frame clamped at A(0,0), roller at C(2,2) settling 1.6 down: δ11·X1 = Δ with δ11 = 8/3 + 8.</summary>
         [Fact]
         public void FmSupportSettlementIsTheRightSideOfTheEquation()
@@ -303,6 +321,42 @@ namespace Tests
             Assert.Equal(2, x.Length);
             Assert.InRange(x[0] - expected[0], -0.006, 0.006);
             Assert.InRange(x[1] - expected[1], -0.006, 0.006);
+            h.NoErrors();
+        }
+
+        /// <summary>The strut frame above: cutting the strut's only restraint, then the button again, removes nothing more.</summary>
+        [Fact]
+        public void FmMemberWithNoRestraintLeftIsNotCutAgain()
+        {
+            Harness h = new Harness();
+            h.Draw(0, 0, 2, 0);
+            h.Draw(2, 0, 4, 0);
+            h.Draw(4, 0, 4, -2);
+            Setting(h, "Toggle1");
+            h.Draw(2, 0, 4, -2);
+            Support(h, 2, 0, 0);
+            Support(h, 5, 4, -2);
+            h.Tool("AIBtn", "ForceMethodBtn");
+            h.Run("click " + FP + "Content1/Toggle2", "type " + FP + "Content1/Member/Input1 4", "click " + FP + "Content1/Button", "wait 0.2",
+                "click " + FP + "Content1/Button", "wait 0.2");
+            Assert.Equal("1", Text(FP + "Content1/Label1"));
+            Assert.Contains("去除失败", h.Show());
+            h.NoErrors();
+        }
+
+        /// <summary>Clamped at A(0,0), rollers at B(2,0) and C(4,0): C's one restraint cut, the button again removes nothing more.</summary>
+        [Fact]
+        public void FmVertexWithNoRestraintLeftIsNotCutAgain()
+        {
+            Harness h = new Harness();
+            h.Draw(0, 0, 2, 0);
+            h.Draw(2, 0, 4, 0);
+            Support(h, 2, 0, 0);
+            Support(h, 6, 2, 0, 4, 0);
+            h.Tool("AIBtn", "ForceMethodBtn");
+            h.Run("type " + FP + "Content1/Vertex/Input1 C", "click " + FP + "Content1/Button", "wait 0.2", "click " + FP + "Content1/Button", "wait 0.2");
+            Assert.Equal("1", Text(FP + "Content1/Label1"));
+            Assert.Contains("去除失败", h.Show());
             h.NoErrors();
         }
     }
