@@ -386,6 +386,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AMomentCutTakesTheHorizontalArmToAVerticalBar()
+        {
+            // A(0,0) B(2,0) C(4,0) D(2,1), hinged at A, roller at C, 10 down at B. Bars: 1 AB, 2 BC, 3 AD, 4 DC, 5 BD.
+            Harness h = new Harness();
+            Hinged(h);
+            Bars(h, 0, 0, 2, 0, 2, 0, 4, 0, 0, 0, 2, 1, 2, 1, 4, 0, 2, 0, 2, 1);
+            Supports(h, 1, 0, 0);
+            Supports(h, 6, 4, 0);
+            Load(h, 2, 0, 10, 270);
+            h.Tool("AIBtn", "SectionMethodBtn");
+            Assert.Equal(10, Force(h, 5, 1), 2);                           // joint B by projection
+            Assert.Equal(10, Force(h, 5, 2), 2);                           // cut AB, BD, DC about C
+            Assert.Equal(10, Force(h, 5, 3, out string eq), 2);           // cut BC, AD, BD about A
+            Assert.Contains("-F(5)*2 = 0", eq);
+            h.NoErrors();
+        }
+
+        [Fact]
         public void ABarWithNoCutAndABarThatDoesNotExistAreTold()
         {
             // A square with both diagonals: no cut isolates bar 1.

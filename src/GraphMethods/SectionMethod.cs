@@ -251,8 +251,8 @@ namespace GraphMethods
                                 result[1].xForceValue = result[1].value * result[1].xDelta;
                                 result[1].yForceValue = result[1].value * result[1].yDelta;
                             }
-                            else { // 如果是负相对力的话
-                                result[1].value = (-yForceSunValue - result[0].value * result[0].yDelta) / result[1].yDelta;
+                            else { // 竖直杆用y方向方程
+                                result[1].value = (yForceSunValue - result[0].value * result[0].yDelta) / result[1].yDelta;
                                 result[1].xForceValue = result[1].value * result[1].xDelta;
                                 result[1].yForceValue = result[1].value * result[1].yDelta;
                             }
@@ -798,7 +798,7 @@ namespace GraphMethods
                 distance /= Math.Sqrt(k * k + 1);
                 return distance;
             }
-            return Math.Abs(y1 - y2);
+            return Math.Abs(jo.x - x1);
         }
 
         /// <summary>
@@ -1031,7 +1031,7 @@ namespace GraphMethods
                 }
                 if (isEqual)
                 {
-                    reduIndex.Add(i);
+                    reduIndex.Add(i < index ? i : i + 1);
                 }
             }
             List<int[]> result = new List<int[]>();
