@@ -193,8 +193,9 @@ public class SingleMemberContainerCtrl : MonoBehaviour {
                 loadListChange();
                 // In add mode, every parameter of the chosen type is pushed through
                 // changeForceValue. This stores the defaults just written into the inputs. Each
-                // call adds its own undo pair.
-                for (int i = MemberLoad.getParasCount(currentType), j = 0; j < i; j++) {
+                // call adds its own undo pair. A load that addLoad refused is not in the list and
+                // records none.
+                for (int i = MemberLoad.getParasCount(currentType), j = 0; j < i && gameManager.drawMembers.loads.Contains(currentLoad); j++) {
                     changeForceValue(j);
                 }
             }
@@ -237,9 +238,6 @@ public class SingleMemberContainerCtrl : MonoBehaviour {
                         gameManager.freshAllLines(); //会立马刷新荷载
                     } else {
                         smallWindowCtrl.setLabel(SmallWindowState.Alert, "添加失败\n最多添加30个杆间荷载");
-                        // When addLoad refuses, no snapshot was added in this branch, so
-                        // removeLastMemento here removes an earlier entry.
-                        gameManager.mementoTaker.removeLastMemento();
                     }
                     setLoadComponents(currentType, true);
                 } else {
@@ -254,7 +252,6 @@ public class SingleMemberContainerCtrl : MonoBehaviour {
                     gameManager.freshAllLines(); //会立马刷新荷载
                 } else {
                     smallWindowCtrl.setLabel(SmallWindowState.Alert, "添加失败\n最多30个杆间荷载");
-                    gameManager.mementoTaker.removeLastMemento();
                 }
                 setLoadComponents(currentType, true);
             }

@@ -136,6 +136,28 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>A member load refused at the limit leaves the undo records as they were: the first undo gives the
+        /// last load its angle back, and undoing on stops at the first record.</summary>
+        [Fact]
+        public void AMemberLoadRefusedAtTheLimitLeavesTheUndoRecords()
+        {
+            Harness h = new Harness();
+            Pay();
+            h.Draw(0, 0, 2, 0);
+            h.Tool("LoadBtn", "LoadBtn1");
+            for (int i = 0; i < 31; i++) h.Run("tap " + Harness.P(1, 0), "wait 0.3", "type " + MP + "Content3/Input1 5", "type " + MP + "Content3/Input3 90", "click " + MP + "ReturnBtn", "wait 0.3");
+            h.Run("tap " + Harness.P(1, 0), "wait 0.3");
+            Assert.Contains("最多30个杆间荷载", h.Show());
+            h.Run("click Canvas/SmallWindowContainer/SmallWindow/Btn1", "click " + MP + "ReturnBtn", "wait 0.3");
+            h.Tool("DrawBtn", "DrawLineBtn");
+            h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Equal(31, Gm.drawMembers.numLoad);
+            Assert.Equal(3 * Mathf.PI / 2, Gm.drawMembers.loads.Last().paras[2], 1e-5f);
+            for (int i = 0; i < 9; i++) h.Run("click Canvas/SideBtns/Btn1");
+            Assert.Contains("无可撤销步骤", h.Show());
+            h.NoErrors();
+        }
+
         [Fact]
         public void UndoKeepsTenSteps()
         {
