@@ -90,7 +90,7 @@ public class GeoTransform
     /// 把屏幕点转换到GUI点
     /// </summary>
     /// <param name="point"></param>
-    public static void ScreenToGUIPoint(Vector2 point)
+    public static void ScreenToGUIPoint(ref Vector2 point)
     {
 		point = new Vector2(point.x, screenHeight - point.y);
     }
