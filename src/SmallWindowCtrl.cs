@@ -58,7 +58,7 @@ public class SmallWindowCtrl : MonoBehaviour {
     transform.parent.gameObject.SetActive(true);
     label.text = text;
     this.state = state;
-    // In info state btn2 is greyed out and its click does nothing.
+    // In Alert state btn2 is greyed out and its click does nothing.
     if (state == SmallWindowState.Alert)
     {
       //btn2文本变为灰色
