@@ -297,6 +297,18 @@ namespace Tests
             h.NoErrors();
         }
 
+        /// <summary>Frame A(0,0)-B(2,0)-C(4,0)-D(4,-2) clamped at A, roller (x) at D, with a pinned strut B-D.</summary>
+        private static void StrutFrame(Harness h)
+        {
+            h.Draw(0, 0, 2, 0);
+            h.Draw(2, 0, 4, 0);
+            h.Draw(4, 0, 4, -2);
+            Setting(h, "Toggle1");
+            h.Draw(2, 0, 4, -2);
+            Support(h, 2, 0, 0);
+            Support(h, 5, 4, -2);
+        }
+
         /// <summary>Frame A(0,0)-B(2,0)-C(4,0)-D(4,-2) clamped at A, roller (x) at D, with a pinned strut B-D, 10 down at C,
         /// axial deformation on. A's moment is removed first, then the strut: X1 and X2 equal the displacement method's
         /// M at A and N of the strut (22.75, 5.79).</summary>
@@ -305,13 +317,7 @@ namespace Tests
         {
             Harness h = new Harness();
             Setting(h, "Toggle3");
-            h.Draw(0, 0, 2, 0);
-            h.Draw(2, 0, 4, 0);
-            h.Draw(4, 0, 4, -2);
-            Setting(h, "Toggle1");
-            h.Draw(2, 0, 4, -2);
-            Support(h, 2, 0, 0);
-            Support(h, 5, 4, -2);
+            StrutFrame(h);
             Force(h, VP, 4, 0, "10", "270");
             h.Tool("CalculateBtn", "MBtn");
             AlgorithmUsingPostMethod.PostMethod pm = Gm.infos.postMethod;
@@ -329,13 +335,7 @@ namespace Tests
         public void FmMemberWithNoRestraintLeftIsNotCutAgain()
         {
             Harness h = new Harness();
-            h.Draw(0, 0, 2, 0);
-            h.Draw(2, 0, 4, 0);
-            h.Draw(4, 0, 4, -2);
-            Setting(h, "Toggle1");
-            h.Draw(2, 0, 4, -2);
-            Support(h, 2, 0, 0);
-            Support(h, 5, 4, -2);
+            StrutFrame(h);
             h.Tool("AIBtn", "ForceMethodBtn");
             h.Run("click " + FP + "Content1/Toggle2", "type " + FP + "Content1/Member/Input1 4", "click " + FP + "Content1/Button", "wait 0.2",
                 "click " + FP + "Content1/Button", "wait 0.2");
